@@ -1,0 +1,76 @@
+using UnityEngine;
+
+public class PacketChekPurchase : Packet
+{
+	
+	public PacketChekPurchase()
+	
+	
+	
+	{
+		
+	}
+
+	override internal string GetAddUrl ()
+	
+	
+	
+	{
+		
+		return "api/payment_system/android";
+		
+	}
+	
+	override internal void ProcessResponceData (WWW w)
+		
+	
+	
+	{
+		
+		if ( w.error != null )
+			
+		{
+			
+			
+			
+			
+			
+			if ( this.callbackError != null  )
+				
+			{
+				
+				callbackError ( w.error, null );
+				
+			}
+			
+		}
+		
+		else
+			
+			
+			
+		{
+			
+			
+			
+			bool create_account_success = request_text == "true";
+			
+			
+			
+			
+			
+			if ( this.callbackSuccess != null )
+				
+			{
+				
+				callbackSuccess ( create_account_success, null );
+				
+				
+				
+			}
+			
+		}
+		
+	}
+	
+}
