@@ -58,9 +58,9 @@ public class OpenIABSlots : MonoBehaviour
         if (!string.IsNullOrEmpty(str) && World.player != null)
         {
             //get bonus coins
-            str = str.Replace("&bonus_coins", World.player.bonus_coins.ToString());
+            str = str.Replace("&bonus_coins", World.player.get_bonus_coins().ToString());
         }
-        var time = World.player.next_bonus_time;
+        var time = World.player.get_next_bonus_time();
 
         var data = new EventTimerData();
         data.m_Time = time;

@@ -41,7 +41,7 @@ public class ServerHandler : MonoBehaviour
 		
 	}
 	
-	static internal void SendForce ( Packet pc, EventHandler callback )
+	static internal void SendForce ( Packet pc, EventHandler callback = null )
 		
 	
 	{

@@ -1,0 +1,4 @@
+public enum EBonusType
+{
+	coins, wild, scatter, gems
+}

@@ -1,0 +1,4 @@
+public enum EExtraMarkType
+{
+	none, wild, bonus, scatter
+}

@@ -1,0 +1,4 @@
+public enum ETimer
+{
+	bonus, wheel_of_fortune, first_purchase
+}

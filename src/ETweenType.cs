@@ -1,0 +1,4 @@
+public enum ETweenType
+{
+	window_show, window_hide
+}
