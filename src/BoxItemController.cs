@@ -8,7 +8,7 @@ public class BoxItemController : MonoBehaviour
     public UITexture texture_open_box;
     public BoxCollider box_collider;
 
-    public Window_GameBox parent_controller;
+    public BoxGameController parent_controller;
     /// <summary>
     /// Set in Init; FillBonus, OnClick and AddBonus need it.
     /// </summary>

@@ -17,6 +17,7 @@ public enum EGameWindow
 	wnd_coingame_risk,
 	wnd_anim_popup,
 	wnd_new_achievement,
+	wnd_free_spins,
 	wnd_stop_extra_game,
 	wnd_wheel_fortune,
 	wnd_win_wheel_fortune,

@@ -4,7 +4,7 @@ using UnityEngine;
 using System.Reflection;
 
 [Obfuscation (Exclude = true, ApplyToMembers = true)]
-public class UIWindow : MonoBehaviour 
+public class UIWindow : WindowBase 
 {
 	public bool custom_sound_open = false;
 	public bool custom_sound_close = false;
@@ -99,6 +99,7 @@ public class UIWindow : MonoBehaviour
 			}
 		}
 	}
+	public override void Init(object init_vars) { windowData.m_CloseEvent = null; init(as_args(init_vars), close, windowData); }
 	
 	private int location_id = 1;
 	private string artifact_name = string.Empty;
@@ -108,12 +109,11 @@ public class UIWindow : MonoBehaviour
 	{
 		// Starts almost invisible so the show tween grows it to full size.
 		gameObject.transform.localScale = new Vector3(0.01f, 0.01f, 0.01f);
-		show();
 	}
 	
 	// Window methods
 	[Obfuscation(Exclude = true)]
-	private void show () 
+	public override void show () 
 	{
         // With a custom sound chosen, an empty name plays nothing at all.
         if (custom_sound_open)
@@ -133,7 +133,7 @@ public class UIWindow : MonoBehaviour
     }
 	
 	[Obfuscation(Exclude = true)]
-	internal void hide () 
+	public override void hide () 
 	{
         // The window is destroyed only when this tween calls on_hide_finish.
         SlotTweenScale tween_hide = SlotTweenScale.Begin(this.gameObject, ETweenType.window_hide, Vector3.one);

@@ -1,0 +1,25 @@
+using System;
+
+/// <summary>
+/// The first-purchase offer window (wnd_first_pay; its buy button is UIWindow.buy_first). The offer
+/// runs while the player's first-pay timer is ahead of now, the test TimerManager uses.
+/// </summary>
+public class Window_FirstPay : UIWindow
+{
+	public static bool CanShowWindow()
+	{
+		return World.player.get_first_pay_timer() > DateTime.Now;
+	}
+
+	/// <summary>
+	/// Ends the offer after the first pack is bought: the player's timer expires and the TimerManager
+	/// entry stops.
+	/// </summary>
+	public static void delete_timer()
+	{
+		World.player.reset_first_pay_timer();
+		TimerInfo timer = TimerManager.GetTimerInfo(ETimer.first_purchase);
+		if (timer != null)
+			timer.enabled = false;
+	}
+}
