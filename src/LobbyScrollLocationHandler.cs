@@ -85,7 +85,7 @@ public class LobbyScrollLocationHandler : MonoBehaviour {
 		_lockCollider.enabled = true;
 		}
 	}
-	private void Press(bool pressed) {
+	private void OnPress(bool pressed) {
 
 	if(!springPanel.enabled)
 		_lockCollider.enabled = false;

@@ -28,7 +28,7 @@ namespace UnityEngine
             path = Normalize(path);
             if (builders.TryGetValue(path, out var build))
             {
-                if (!prefabs.TryGetValue(path, out var prefab) || prefab.destroyed)
+                if (!prefabs.TryGetValue(path, out var prefab) || prefab == null)
                     prefabs[path] = prefab = BuildAsset(build);
                 return Pick(prefab, type);
             }
