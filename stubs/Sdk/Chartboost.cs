@@ -17,6 +17,8 @@ namespace ChartboostSDK
         public static event Action<CBLocation> didCacheRewardedVideo;
         public static event Action<CBLocation> didCloseRewardedVideo;
 
+        void Awake() { EngineLoop.Report("chartboost: init"); }
+
         public static bool hasRewardedVideo(CBLocation location) { return false; }
 
         public static void cacheRewardedVideo(CBLocation location) { EngineLoop.Report("chartboost: cache rewarded video " + location); }

@@ -171,7 +171,11 @@ namespace UnityEngine
             endTime = Time.time + clip.length / Math.Max(Math.Abs(pitch), 0.01f);
             EngineLoop.Report("sound: " + clip.name);
         }
-        public void Stop() => playing = false;
+        public void Stop()
+        {
+            if (isPlaying) EngineLoop.Report("sound stopped: " + clip.name);
+            playing = false;
+        }
         public void PlayOneShot(AudioClip clip) => PlayOneShot(clip, 1f);
         public void PlayOneShot(AudioClip clip, float volumeScale) { if (clip != null) EngineLoop.Report("sound: " + clip.name); }
     }
