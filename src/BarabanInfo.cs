@@ -11,6 +11,8 @@ public class BarabanInfo {
     /// </summary>
     internal int[] config_strip;
     internal int[] strip;
+    int last_start;
+    int last_count;
 
     public BarabanInfo(int id, int marks_on_screen, int[] strip) {
         this.id = id;
@@ -24,10 +26,25 @@ public class BarabanInfo {
     /// </summary>
     public int[] GetRandomRange(int count) {
         int start = Random.Range(0, strip.Length);
+        last_start = start;
+        last_count = count;
         int[] result = new int[count];
         for (int i = 0; i < count; i++) {
             result[i] = strip[(start + i) % strip.Length];
         }
         return result;
+    }
+
+    /// <summary>
+    /// Whether strip position pos is one of the last marks_on_screen marks of the last range given,
+    /// the marks a spin leaves on screen.
+    /// </summary>
+    public bool IsShown(int pos) {
+        for (int k = 1; k <= marks_on_screen && k <= last_count; k++) {
+            if ((last_start + last_count - k) % strip.Length == pos) {
+                return true;
+            }
+        }
+        return false;
     }
 }

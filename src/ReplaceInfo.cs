@@ -22,4 +22,17 @@ public class ReplaceInfo {
             baraban.strip[pos] = i < count ? mark_id : baraban.config_strip[pos];
         }
     }
+
+    /// <summary>
+    /// How many of the cells filled for count marks the last spin left on screen.
+    /// </summary>
+    public int CountShown(Dictionary<int, BarabanInfo> barabans, int count) {
+        int shown = 0;
+        for (int i = 0; i < reels.Length && i < count; i++) {
+            if (barabans[reels[i]].IsShown(positions[i])) {
+                shown++;
+            }
+        }
+        return shown;
+    }
 }

@@ -220,13 +220,14 @@ public class UISlotController : MonoBehaviour {
     }
 
     /// <summary>
-    /// The player's extra marks that landed on screen are used up, at most as many as were put on
-    /// the reels (a type the config cannot place is never offered).
+    /// The player's extra marks whose cells the spin left on screen are used up; a mark of the same
+    /// type from the plain strip or a random drop is not the player's.
     /// </summary>
     void ConsumeExtraMarks(Dictionary<EExtraMarkType, int> found) {
         Player p = World.player;
         foreach (EExtraMarkType type in extraTypes) {
-            int used = System.Math.Min(Count(found, type), extraOnSpin[type]);
+            if (extraOnSpin[type] == 0) continue;
+            int used = System.Math.Min(Count(found, type), model.replace_info[type].CountShown(model.barabans_info, extraOnSpin[type]));
             if (used == 0) continue;
             if (type == EExtraMarkType.wild) p.update_extra_wild_count(-used);
             else if (type == EExtraMarkType.bonus) p.update_extra_bonus_count(-used);
