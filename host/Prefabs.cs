@@ -13,6 +13,8 @@ static class Prefabs
         Resources.Register(path, builder);
     }
 
+    public static bool Has(string path) => built.Contains(path);
+
     public static string Window(EGameWindow w) => "prefabs/windows/" + (w == EGameWindow.wnd_add_found ? "wnd_add_found_new" : w.ToString());
 
     static IEnumerable<string> Paths()
@@ -30,6 +32,7 @@ static class Prefabs
     public static void RegisterAll()
     {
         LobbyPrefabs.Register();
+        WindowPrefabs.Register(); // last: the windows no area above built
         foreach (string path in Paths())
         {
             if (built.Contains(path)) continue;

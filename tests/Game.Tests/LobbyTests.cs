@@ -6,7 +6,7 @@ public class LobbyTests
     public void ANewProfileStartsInTheLobbyWithOnlyTheFirstLocationOpenAndKeepsIt()
     {
         string prefs = HostRun.TempDir();
-        string output = HostRun.Run("wait 3;state;tree location_02;click button_right;wait 2;tree drag_panel;click location_02;wait 2;state", "--prefs", prefs);
+        string output = HostRun.Run("wait 3;state;tree location_02;click button_close;wait 1;click button_right;wait 2;tree drag_panel;click location_02;wait 2;state", "--prefs", prefs);
         Assert.Contains("screen: lobby", output);
         Assert.Contains("coins=5000 crystals=10 level=1", output);
         Assert.Contains("theme=green", output);
