@@ -16,8 +16,6 @@ static class LobbyPrefabs
     {
         var root = B.Obj(null, "lobby_new");
         var screen = root.AddComponent<LobbyScreenHandler>();
-        // The plain ScreenBase: ScreenManager's current screen (Back, background music) on the lobby.
-        root.AddComponent<ScreenBase>();
 
         var bg = B.Add<SlotTextureLoader>(root, "background", 0, 0, 10);
         bg.gameObject.AddComponent<UITexture>();
