@@ -57,6 +57,7 @@ static class LobbyPrefabs
         wb._collider = B.Box(wheel, 140, 140);
         wb.wheelSprite = B.Sprite(wheel, "wheel_sprite", 0, 0, "lobby_wheel");
         wb.timerView = TimerLabel(B.Obj(wheel, "timer_view", 0, -60));
+        ServerPrefabs.Rating(root);
         return root;
     }
 

@@ -20,7 +20,7 @@ public class ServerHandler : MonoBehaviour
 
 	void Awake()
 	{
-		absolute_uri = this.debug ? absolute_uri_dbg : absolute_uri_prod;
+		StartCoroutine("SendPacketQueue");
 
 		m_server = this;
 	}

@@ -67,6 +67,7 @@ public class SocialRatingWindow : MonoBehaviour
 	void InitRatingItem(SocialUser user)
 	{
 		GameObject go = (GameObject)Instantiate(blankItem.gameObject);
+		go.SetActiveRecursively(true);
 		go.transform.parent = ratingGrid.transform;
 		go.transform.localScale = Vector3.one;
 		go.transform.localPosition = Vector3.zero;
