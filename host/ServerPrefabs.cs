@@ -1,4 +1,4 @@
-// The leader boards (SocialRatingWindow) the web lobby shows along its top when the game runs in a page (--url).
+// The leader boards (SocialRatingWindow) the web lobby shows across its top when the game runs in a page (--url).
 using UnityEngine;
 
 static class ServerPrefabs
@@ -8,17 +8,17 @@ static class ServerPrefabs
     public static void Rating(GameObject lobby)
     {
         if (string.IsNullOrEmpty(Application.absoluteURL)) return;
-        var go = B.Obj(lobby, "social_rating_window", 0, 230);
+        var go = B.Obj(lobby, "social_rating_window", 60, 230);
         var window = go.AddComponent<SocialRatingWindow>();
-        window.buttonFriends = TabButton(go, "button_friends", -250, "OnFriendsClick");
-        window.buttonOverall = TabButton(go, "button_overall", -110, "OnOverallClick");
-        window.labelFriends = B.Label(go, "label_friends", 60, 55, "");
-        window.labelOverall = B.Label(go, "label_overall", 260, 55, "");
+        window.buttonFriends = TabButton(go, "button_friends", -140, "OnFriendsClick");
+        window.buttonOverall = TabButton(go, "button_overall", -10, "OnOverallClick");
+        window.labelFriends = B.Label(go, "label_friends", 110, 55, "");
+        window.labelOverall = B.Label(go, "label_overall", 200, 55, "");
 
         var panel = B.Obj(go, "rating_panel", 0, -20);
-        panel.AddComponent<UIPanel>().clipRange = new Vector4(80, 0, 6 * Row, 90);
+        panel.AddComponent<UIPanel>().clipRange = new Vector4(0, 0, 5 * Row, 90);
         window.ratingPanel = panel.AddComponent<UIDraggablePanel>();
-        window.ratingGrid = B.Add<UIGrid>(panel, "rating_grid", -240);
+        window.ratingGrid = B.Add<UIGrid>(panel, "rating_grid", -2 * Row);
         window.ratingGrid.cellWidth = Row;
 
         var item = B.Obj(window.ratingGrid.gameObject, "blank_item");
@@ -32,7 +32,7 @@ static class ServerPrefabs
 
     static UIButton TabButton(GameObject parent, string name, float x, string function)
     {
-        var b = B.Button(parent, name, x, 55, 130, 36, parent, function).AddComponent<UIButton>();
+        var b = B.Button(parent, name, x, 55, 120, 36, parent, function).AddComponent<UIButton>();
         b.tweenTarget = b.gameObject;
         return b;
     }
