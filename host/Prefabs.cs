@@ -33,6 +33,7 @@ static class Prefabs
     {
         LobbyPrefabs.Register();
         SlotPrefabs.Register();
+        CoinPrefabs.Register();
         WindowPrefabs.Register(); // last: the windows no area above built
         foreach (string path in Paths())
         {

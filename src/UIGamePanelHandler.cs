@@ -41,8 +41,12 @@ public class UIGamePanelHandler : MonoBehaviour {
             panel.update_label();
         }
         UIGamePanelHandler full = panels.Find(p => p.curr_count >= p.capacity);
+        // The game opens when the spin's other windows are done, and only if they left the slots on screen.
         if (full != null)
-            ScreenManager.load_screen(EScreen.coins_game, (object)full, false);
+            WindowManager.show_windows_list(() => {
+                if (full != null && ScreenManager.get_current_screen() is ScreenSlots)
+                    ScreenManager.load_screen(EScreen.coins_game, (object)full, false);
+            });
     }
 
     public void ResetCouner() {
