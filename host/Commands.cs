@@ -151,7 +151,8 @@ static class Commands
                 ("coins", "get_monets"), ("crystals", "get_crystals_count"), ("level", "get_level"), ("experience", "get_experience"),
                 ("achievements", "get_achievements_count"), ("theme", "get_current_theme"), ("last_theme", "get_last_theme"),
                 ("free_spins", "get_free_spins_count"), ("extra_wild", "get_extra_wild_count"), ("extra_bonus", "get_extra_bonus_count"),
-                ("extra_scatter", "get_extra_scatter_count"), ("boost", "get_boost_counter") })
+                ("extra_scatter", "get_extra_scatter_count"), ("boost", "get_boost_counter"),
+                ("wheel_discount", "get_wheel_purchase_bonus") })
                 parts.Add(key + "=" + Num(Get(p, method)));
         }
         var screen = MainScene.Anchor == null ? null : ScreenManager.get_current_screen_object();

@@ -85,7 +85,7 @@ public class GUIWheelOfFortuneHandler : MonoBehaviour {
 		instance = this;
 		wheelIsStarted = false;
 		IsActive = true;
-		WheelOfFortuneData wheelOfFortuneData = new WheelOfFortuneData();
+		wheelOfFortuneData = new WheelOfFortuneData();
 	}
 	
 	void OnDestroy() {
