@@ -111,7 +111,7 @@ static class WheelPrefabs
                 win.m_Atlases[i].spriteList.Add(new UIAtlas.Sprite { name = marks[i] + "_0" + f });
         }
         B.Button(w, "button_ok", -110, -160, 180, 70, w, "on_ok");
-        B.Button(w, "button_again", 110, -160, 180, 70, w, "wheel_again");
+        B.Button(w, "button_wheel_again", 110, -160, 180, 70, w, "wheel_again");
         return root;
     }
 

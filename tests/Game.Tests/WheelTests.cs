@@ -48,7 +48,7 @@ public class WheelTests : GameTest
     [Fact]
     public void TheLobbyWheelWindowSpinsOnADragCreditsOnceAndReplaysForTenCrystals()
     {
-        string o = HostRun.Run("wait 2;state;click button_wheel;drag wheel 200 0;wait 8;state;labels window;click button_again;wait 2;state;drag wheel -200 0;wait 8;click button_ok;wait 2;state",
+        string o = HostRun.Run("wait 2;state;click button_wheel;drag wheel 200 0;wait 8;state;labels window;click button_wheel_again;wait 2;state;drag wheel -200 0;wait 8;click button_ok;wait 2;state",
             "--prefs", ExpiredProfile(), "--seed", "1");
         var s = States(o);
         string text = Regex.Match(o, "label window/label1: (.*)").Groups[1].Value;
