@@ -13,8 +13,8 @@ public class SlotTests : GameTest
     [Fact]
     public void OneSpinChargesPaysAndGivesExperienceAsItsReelsShowAndReEntryRestoresThem()
     {
-        string output = HostRun.Run("wait 3;click button_close;wait 1;click location_01;wait 3;click button_spin;wait 6;state;labels slots;tree slots;"
-            + "click button_lobby;wait 3;click location_01;wait 3;tree slots", "--prefs", HostRun.TempDir(), "--seed", "7");
+        string output = HostRun.Run("wait 3;click button_close;wait 1;click location_01;wait 3;click button_ok;wait 1;click button_spin;wait 6;state;labels slots;"
+            + "tree slots;click button_ok;wait 1;click button_lobby;wait 1;click button_no;wait 3;click location_01;wait 3;tree slots", "--prefs", HostRun.TempDir(), "--seed", "7");
         Assert.Contains("screen: slots", output);
         float bet = Num(output, @"label_bet: (\S+)"), lines = Num(output, @"label_lines: (\S+)"), win = Num(output, @"label_win: (\S+)");
         Assert.True(win > 0);
