@@ -67,14 +67,14 @@ static class CoinPrefabs
         return root;
     }
 
-    // The other coin windows are the generic ones; this one answers by its own buttons (again for gems, or back to the slots).
+    // The other coin windows are the generic ones; this one answers by its own buttons (round 3 again, or back to the slots).
     static GameObject LooseWindow()
     {
         var root = B.Obj(null, "wnd_coingame_loose");
         var go = B.Obj(root, "window");
         go.AddComponent<Window_CoinGameLoose>().label1 = B.Label(go, "label1", 0, 120, "");
         B.Box(B.Sprite(go, "background", 0, 0, "window_bg", 1).gameObject, 960, 640);
-        B.Button(go, "button_again", -100, -150, 180, 70, go, "coin_game_again");
+        B.Button(go, "button_again", -100, -150, 180, 70, go, "on_yes");
         B.Button(go, "button_no", 100, -150, 180, 70, go, "on_no");
         return root;
     }

@@ -69,7 +69,7 @@ public class CoinGameTests : GameTest
     static string[] Open() => GameObject.FindGameObjectsWithTag("Window").Select(g => g.name.Replace("(Clone)", "")).ToArray();
 
     [Fact]
-    public void AZeroKeepsTheWinInRoundTwoAndLosesItInRoundThreeWhichGemsCanReplay()
+    public void AZeroKeepsTheWinInRoundTwoAndLosesItInRoundThreeWhichCanBePlayedAgain()
     {
         var game = Game();
         Assert.Equal("20", Drop(game, 20));
@@ -83,7 +83,6 @@ public class CoinGameTests : GameTest
         Assert.Equal(5000, World.player.get_monets());
 
         Click("button_again");
-        Assert.Equal(5, World.player.get_crystals_count());
         EngineLoop.Run(1f);
         Assert.Equal("20", game.labelWin.text);
         Assert.Equal("60", Drop(game, 3));
