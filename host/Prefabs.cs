@@ -31,6 +31,7 @@ static class Prefabs
     {
         LobbyPrefabs.Register();
         SlotPrefabs.Register();
+        ShopPrefabs.Register();
         foreach (string path in Paths())
         {
             if (built.Contains(path)) continue;

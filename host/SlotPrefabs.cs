@@ -32,6 +32,7 @@ static class SlotPrefabs
         B.Button(root, "button_lines_plus", 0, -270, 60, 60, root, "on_button_lines_plus");
         B.Button(root, "button_auto", 280, -270, 100, 60, root, "on_button_auto").AddComponent<UIAutoSpinButton>();
         B.Button(root, "button_spin", 400, -270, 120, 80, root, "on_button_spin");
+        ShopPrefabs.AddToSlots(root);
         return root;
     }
 }

@@ -114,6 +114,7 @@ public class PriceManager {
 				{
 					WindowManager.current_window.hide();
 				}
+			}
 
 	            if (WindowManager.modal_window != null)
 	            {
@@ -129,7 +130,6 @@ public class PriceManager {
 	                    WindowManager.modal_window.hide();
 	                }
 	            }
-			}
 		}
 
 		return isbuy;
