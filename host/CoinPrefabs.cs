@@ -1,4 +1,4 @@
-// The bonus-mark panel (prefabs/game_panel), the coin-drop screen (prefabs/screens/coins_game), its lose window and the slot screen's first-pay button.
+// The bonus-mark panel (prefabs/game_panel), the coin-drop screen (prefabs/screens/coins_game), and its lose window.
 using UnityEngine;
 
 static class CoinPrefabs
@@ -10,14 +10,6 @@ static class CoinPrefabs
         Prefabs.Add("prefabs/game_panel", Panel);
         Prefabs.Add("prefabs/screens/coins_game", Game);
         Prefabs.Add(Prefabs.Window(EGameWindow.wnd_coingame_loose), LooseWindow);
-        // ScreenSlots.Start shows it while the first-pay offer runs; no other area builds it.
-        Prefabs.Add("prefabs/first_pay_button", () =>
-        {
-            var root = B.Obj(null, "first_pay_button");
-            B.Sprite(root, "sprite", 0, 0, "first_pay_button");
-            B.Add<UILabel>(root, "timer_view", 0, -40).gameObject.AddComponent<TimerView>().timerType = ETimer.first_purchase;
-            return root;
-        });
     }
 
     static GameObject Panel()

@@ -35,6 +35,7 @@ static class Prefabs
         SlotPrefabs.Register();
         CoinPrefabs.Register();
         WheelPrefabs.Register();
+        ShopPrefabs.Register();
         WindowPrefabs.Register(); // last: the windows no area above built
         foreach (string path in Paths())
         {
