@@ -25,6 +25,7 @@ static class LobbyPrefabs
         var menu = B.Obj(root, "menu").AddComponent<MainMenuCommands>();
         B.Add<PromoController>(root, "PROMO").promo_url = PromoUrl;
         screen.promoButton = B.Button(root, "Button (promo)", -400, 260, 120, 80, menu.gameObject, "on_promo", "button_promo");
+        SocialPrefabs.LobbyButtons(root, menu.gameObject);
 
         // Five pages of four tiles: slot 0 is the promo tile, slot t holds theme t.
         var panel = B.Obj(root, "drag_panel");

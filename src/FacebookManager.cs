@@ -48,6 +48,7 @@ public class FacebookManager : MonoBehaviour {
 			Debug.LogWarning("Facebook login failed: " + (result == null ? null : result.Error));
 			return;
 		}
+		Debug.Log("Facebook login: " + FB.UserId);
 		me.id = FB.UserId;
 		me.isMe = true;
 		me.GetProfile();

@@ -249,7 +249,7 @@ public class PlayerFacebook : Player
 
     public override void set_experience(float exp)
     {
-        parseUser["experience"] = exp;
+        parseUser["experience"] = string.Format("{0:0.##}", exp);
         ExperienceChanged(0, exp);
     }
 
@@ -585,8 +585,7 @@ public class PlayerFacebook : Player
 
     internal override void update_total_bets(float value)
     {
-        // The running total is written as text with at most two decimals.
-        parseUser["bets"] = string.Format("{0:0.##}", (get_total_bets() + value));
+        parseUser["bets"] = get_total_bets() + value;
     }
 
     internal override float get_total_wins()
@@ -602,7 +601,7 @@ public class PlayerFacebook : Player
 
     internal override void update_total_wins(float value)
     {
-        parseUser["wins"] = string.Format("{0:0.##}", (get_total_wins() + value));
+        parseUser["wins"] = get_total_wins() + value;
     }
 
     public override void restore_state(UserState state)

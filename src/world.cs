@@ -52,6 +52,7 @@ public class World : MonoBehaviour
 		// each time it runs.
 		player.init(OnPlayerInited);
 		Player.onLevelUpdated += OnPlayerLevelUp;
+		if (use_facebook) StartCoroutine(ChekFBInited());
 	}
 
 	private IEnumerator ChekFBInited()

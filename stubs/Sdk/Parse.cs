@@ -69,13 +69,26 @@ namespace Parse
             catch (Exception) { return false; }
         }
 
+        // As Parse's class schema: a field keeps the type it was first saved with; a save giving it another type fails whole.
         public Task SaveAsync()
         {
+            string bad = null;
+            if (File.Exists(file))
+                using (var doc = JsonDocument.Parse(File.ReadAllText(file)))
+                    bad = doc.RootElement.EnumerateObject().Where(p => data.ContainsKey(p.Name) && Kind(p.Value) != Kind(JsonSerializer.SerializeToElement(Encode(data[p.Name]))))
+                        .Select(p => p.Name).FirstOrDefault();
+            if (bad != null)
+            {
+                EngineLoop.Report("parse: save failed, invalid type for key " + bad);
+                return new Task<ParseUser>(this, new InvalidOperationException("invalid type for key " + bad));
+            }
             EngineLoop.Report("parse: save " + data.Count + " fields");
             Directory.CreateDirectory(Path.GetDirectoryName(file));
             File.WriteAllText(file, JsonSerializer.Serialize(data.ToDictionary(p => p.Key, p => Encode(p.Value))));
             return new Task();
         }
+
+        static JsonValueKind Kind(JsonElement e) { return e.ValueKind == JsonValueKind.False ? JsonValueKind.True : e.ValueKind; }
 
         // Parse's REST encoding: dates as {"__type":"Date","iso":...}; numbers come back as long or double.
         static object Encode(object v)
