@@ -88,7 +88,7 @@ public class SocialTests : GameTest
     [Fact]
     public void ScoreButtonsAskForGooglePlayServicesOrSubmitTheScore()
     {
-        string without = Host("GPG_TEST_ACCOUNT=ann@example.com", "wait 2;back;wait 1;click button_score;wait 1;state;click button_update;wait 1",
+        string without = Host("GPG_TEST_ACCOUNT=ann@example.com", "wait 2;back;wait 1;click button_score;wait 1;state;click button_update_gms;wait 1",
             "--world", "use_g_plus=true");
         Assert.Contains("window: wnd_update_gms", without);
         Assert.Contains("market: com.google.android.gms", without);
