@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Text.RegularExpressions;
 using Facebook;
 using Parse;
 using UnityEngine;
@@ -17,19 +18,20 @@ public class SocialTests : GameTest
     }
 
     [Fact]
-    public void FacebookPlayerLogsInAndKeepsItsProfileInTheCloud()
+    public void FacebookPlayerLogsInPostsItsScoreOnLeavingTheSlotsAndKeepsItsProfile()
     {
         string prefs = HostRun.TempDir();
-        string first = Host("FB_TEST_USER_ID=3001,FB_TEST_USER_NAME=Ann", "wait 3;state;send FacebookManager PostScore",
-            "--prefs", prefs, "--world", "use_facebook=true");
+        string first = Host("FB_TEST_USER_ID=3001,FB_TEST_USER_NAME=Ann", "wait 3;click button_close;wait 1;click button_close;wait 1;"
+            + "click location_01;wait 3;click button_spin;wait 6;click button_lobby;wait 2;state", "--prefs", prefs, "--seed", "7", "--world", "use_facebook=true");
         Assert.Contains("Facebook login: 3001", first);
         Assert.Contains("parse: facebook login 3001", first);
-        Assert.Contains("state: player=PlayerFacebook coins=5000 crystals=10 level=1", first);
-        Assert.Contains("facebook: POST me/scores", first);
-        Assert.True(File.Exists(Path.Combine(prefs, "parse_user_3001.json")));
+        Assert.Matches(@"> click button_lobby\n(.*\n)*facebook: POST me/scores\n", first);
+        Assert.DoesNotContain("save failed", first);
+        string values = Regex.Match(first, @"state: player=PlayerFacebook (coins=\S+ crystals=\S+ level=\S+ experience=\S+)").Groups[1].Value;
+        Assert.NotEqual("coins=5000 crystals=10 level=1 experience=0", values);
 
         string second = Host("FB_TEST_USER_ID=3001", "wait 3;state", "--prefs", prefs, "--world", "use_facebook=true");
-        Assert.Contains("state: player=PlayerFacebook coins=5000 crystals=10 level=1", second);
+        Assert.Contains("state: player=PlayerFacebook " + values, second);
     }
 
     [Fact]
@@ -94,7 +96,7 @@ public class SocialTests : GameTest
         Assert.Contains("market: com.google.android.gms", without);
         Assert.DoesNotContain("gpg:", without);
 
-        string with = Host("GMS_VERSION=3265100,GPG_TEST_ACCOUNT=ann@example.com", "wait 2;click button_score;click button_leader_board",
+        string with = Host("GMS_VERSION=3265100,GPG_TEST_ACCOUNT=ann@example.com", "wait 2;back;wait 1;click button_score;click button_leader_board",
             "--world", "use_g_plus=true");
         Assert.Contains("gpg: sign in ann@example.com\ngpg: submit score leaderboard_coins 0\ngpg: show leader board leaderboard_coins", with);
         Assert.Contains("gpg: submit score leaderboard_coins 100\ngpg: show leader board leaderboard_coins", with);
@@ -104,10 +106,12 @@ public class SocialTests : GameTest
     [Fact]
     public void OdnoklassnikiGroupButtonLogsInThenOpensTheGroup()
     {
-        string output = Host("OK_TEST_TOKEN=tok1", "wait 2;labels button_ok_group;click button_ok_group;wait 1;labels button_ok_group;click button_ok_group",
+        string output = Host("OK_TEST_TOKEN=tok1", "wait 2;back;wait 1;labels button_ok_group;click button_ok_group;wait 1;labels button_ok_group;click button_ok_group;"
+            + "send FacebookManager PostScore;send FacebookManager UpdateFriends",
             "--world", "use_ok_mobile=true");
         Assert.Contains("label button_ok_group/label: Log in\n> click button_ok_group\nodnoklassniki: authorization -> onSuccess", output);
         Assert.Contains("label button_ok_group/label: Our group", output);
         Assert.Contains("url: http://m.odnoklassniki.ru/group/", output);
+        Assert.DoesNotContain("facebook:", output);
     }
 }
