@@ -22,7 +22,8 @@ public class SocialTests : GameTest
     {
         string prefs = HostRun.TempDir();
         string first = Host("FB_TEST_USER_ID=3001,FB_TEST_USER_NAME=Ann", "wait 3;click button_close;wait 1;click button_close;wait 1;"
-            + "click location_01;wait 3;click button_spin;wait 6;click button_lobby;wait 2;state", "--prefs", prefs, "--seed", "7", "--world", "use_facebook=true");
+            + "click location_01;wait 3;click button_ok;wait 1;click button_spin;wait 6;click button_ok;wait 1;click button_lobby;wait 1;click button_no;wait 3;state",
+            "--prefs", prefs, "--seed", "7", "--world", "use_facebook=true");
         Assert.Contains("Facebook login: 3001", first);
         Assert.Contains("parse: facebook login 3001", first);
         Assert.Matches(@"> click button_lobby\n(.*\n)*facebook: POST me/scores\n", first);
