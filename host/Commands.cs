@@ -215,6 +215,8 @@ static class Commands
             switch (c)
             {
                 case Transform _: break;
+                case UIDesk d: parts.Add("desk " + string.Join(" / ", Enumerable.Range(0, d.size).Reverse().Select(y =>
+                    string.Join(" ", Enumerable.Range(0, d.size).Select(x => d.matrix[x, y] == null ? "--" : d.matrix[x, y].sprite.name.Replace("mark_", "")))))); break;
                 case UILabel l: parts.Add("label \"" + l.text.Replace("\n", "\\n") + "\"" + Look(l)); break;
                 case UISprite s: parts.Add("sprite " + s.spriteName + Look(s)); break;
                 case UIWidget w: parts.Add(w.GetType().Name + Look(w)); break;

@@ -30,6 +30,7 @@ static class Prefabs
     public static void RegisterAll()
     {
         LobbyPrefabs.Register();
+        BonusPrefabs.Register();
         foreach (string path in Paths())
         {
             if (built.Contains(path)) continue;

@@ -64,6 +64,8 @@ public class BoxGameController : MonoBehaviour {
         {
             // Turning off every collider is what enforces a single pick.
             boxes[i].box_collider.enabled = false;
+            if (boxes[i] != box)
+                boxes[i].ShowBonus(false);
         }
     }
 

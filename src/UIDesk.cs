@@ -267,7 +267,7 @@ public class UIDesk : UISprite {
         // It stays true only when nothing is moving.
         canTouch = true;
 
-        list.ForEach(ell => { if(ell.Update(timeDelta, m_verts, ref canTouch)) changes = true; });
+        for(int i = 0; i < list.Count; i++) if(list[i].Update(timeDelta, m_verts, ref canTouch)) changes = true;
 
         if(changes) {
             MarkAsChanged();

@@ -79,7 +79,7 @@ namespace UnityEngine
         }
 
         // Unity's serialisation rule for Instantiate: public or [SerializeField] fields of serialisable types (Objects, values,
-        // strings, arrays, List<T>, [Serializable] classes). In the stand-ins (this assembly: engine, NGUI, SDKs) private
+        // strings, one-dimensional arrays, List<T>, [Serializable] classes). In the stand-ins (this assembly: engine, NGUI, SDKs) private
         // fields count as serialised too. Other fields keep the value the clone's constructor gave them.
         internal static void CopyFields(object src, object dst, Type stopAt, Dictionary<object, object> map, int depth)
         {
@@ -96,7 +96,7 @@ namespace UnityEngine
         }
 
         static bool Serialisable(Type t) =>
-            typeof(Object).IsAssignableFrom(t) || t.IsValueType || t == typeof(string) || t.IsArray
+            typeof(Object).IsAssignableFrom(t) || t.IsValueType || t == typeof(string) || (t.IsArray && t.GetArrayRank() == 1)
             || (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) || IsUserSerializable(t);
 
         static bool IsUserSerializable(Type t) =>
