@@ -31,6 +31,7 @@ static class Prefabs
     {
         LobbyPrefabs.Register();
         BonusPrefabs.Register();
+        SlotPrefabs.Register();
         foreach (string path in Paths())
         {
             if (built.Contains(path)) continue;
