@@ -44,13 +44,13 @@ static class BonusPrefabs
         return root;
     }
 
-    // The prefab root is the window's container (UIWindow destroys its parent when hidden); a collider behind the content keeps the screen's input off.
+    // The prefab root is the window's container (UIWindow destroys its parent when hidden); the backdrop's collider keeps the screen's input off.
     static GameObject Window(string name, out GameObject window, out UIWindow ui)
     {
         var root = B.Obj(null, name);
         window = B.Obj(root, "window");
         ui = window.AddComponent<UIWindow>();
-        B.Box(B.Obj(window, "bg", 0, 0, 1), 960, 640);
+        B.Box(B.Sprite(window, "background", 0, 0, "window_bg", 1).gameObject, 960, 640);
         return root;
     }
 
