@@ -34,6 +34,7 @@ static class Prefabs
         LobbyPrefabs.Register();
         BonusPrefabs.Register();
         SlotPrefabs.Register();
+        WheelPrefabs.Register();
         WindowPrefabs.Register(); // last: the windows no area above built
         foreach (string path in Paths())
         {
