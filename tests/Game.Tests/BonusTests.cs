@@ -7,7 +7,9 @@ using Xunit;
 
 public class BonusTests : GameTest
 {
-    const string ToSlots = "wait 3;click button_close;wait 1;click location_01;wait 3;state;";
+    // Past the first-pay offer and the gift of extra marks; a spin's found marks window is closed too.
+    const string ToSlots = "wait 3;click button_close;wait 1;click location_01;wait 3;click button_close;wait 1;state;";
+    const string Spin = "click button_spin;wait 6;click button_close;wait 1;";
     static readonly string[] Cycle = { "mark_02", "mark_03", "mark_04", "mark_05" };
 
     static float Num(string output, string pattern) =>
@@ -93,9 +95,8 @@ public class BonusTests : GameTest
     [Fact]
     public void ThreeBonusMarksOfferMatch3WhereALineScoresAndTheRoundPaysOnceThenGoesBackToSlots()
     {
-        string prefs = HostRun.TempDir();
-        string enter = ToSlots + "click button_spin;wait 6;click button_spin;wait 6;state;click button_bonus_game;wait 3;";
-        string board = HostRun.Run(enter + "tree desk", "--prefs", prefs, "--seed", "21");
+        string enter = ToSlots + Spin + "state;click button_bonus_game;wait 3;";
+        string board = HostRun.Run(enter + "tree desk", "--prefs", HostRun.TempDir(), "--seed", "23");
         Assert.Contains("window: wnd_bonus_game\n", board);
         Assert.Contains("screen: match3", board);
         string[] rows = Regex.Match(board, @"tree desk \[desk ([^,]+),").Groups[1].Value.Split(" / ");
@@ -108,11 +109,11 @@ public class BonusTests : GameTest
 
         string touches = $"touch desk {112 * swap.Item1 - 336} {112 * swap.Item2 - 336};touch desk {112 * swap.Item3 - 336} {112 * swap.Item4 - 336};";
         string output = HostRun.Run(enter + touches + "wait 3;labels match3;wait 61;state;labels window;click button_close;wait 3;state",
-            "--prefs", HostRun.TempDir(), "--seed", "21");
+            "--prefs", HostRun.TempDir(), "--seed", "23");
         Assert.True(Num(output, @"labelScore: (\S+)") > 0);
         Assert.Contains("window: wnd_match3_won", output);
         Assert.Matches(@"screen: slots\n(.*\n)*state: .* screen=slots windows=none", output);
-        // The states: in the slots, after the spins, at the won window, back in the slots.
+        // The states: in the slots, after the spin, at the won window, back in the slots.
         var coins = States(output, "coins");
         var scatter = States(output, "extra_scatter");
         var wild = States(output, "extra_wild");
@@ -126,8 +127,8 @@ public class BonusTests : GameTest
     [Fact]
     public void ThreeBonusMarksOfferTheBoxesWhereOnePickPaysItsPrizeOnceRevealsTheRestAndTheWindowGoes()
     {
-        string output = HostRun.Run(ToSlots + "click button_spin;wait 6;state;click box_3;click box_1;wait 1;labels window;tree box_3;state;wait 4;state",
-            "--prefs", HostRun.TempDir(), "--seed", "59");
+        string output = HostRun.Run(ToSlots + Spin + "state;click box_3;click box_1;wait 1;labels window;tree box_3;state;wait 4;state",
+            "--prefs", HostRun.TempDir(), "--seed", "4");
         Assert.Contains("window: wnd_bonus_game_box", output);
         Assert.Contains("click: box_1's collider is disabled", output);
         Assert.Equal(6, Regex.Matches(output, @"label window/box_\d/wonObject/label: \+ \d+").Count);
