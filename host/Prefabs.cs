@@ -32,6 +32,7 @@ static class Prefabs
     public static void RegisterAll()
     {
         LobbyPrefabs.Register();
+        BonusPrefabs.Register();
         SlotPrefabs.Register();
         CoinPrefabs.Register();
         WheelPrefabs.Register();
