@@ -217,6 +217,7 @@ static class Commands
                 case Transform _: break;
                 case UILabel l: parts.Add("label \"" + l.text.Replace("\n", "\\n") + "\"" + Look(l)); break;
                 case UISprite s: parts.Add("sprite " + s.spriteName + Look(s)); break;
+                case UITexture t when t.mainTexture != null: parts.Add("texture " + t.mainTexture.name + Look(t)); break;
                 case UIWidget w: parts.Add(w.GetType().Name + Look(w)); break;
                 case UIPanel panel: parts.Add("UIPanel at " + F(panel.transform.localPosition.x) + "," + F(panel.transform.localPosition.y)); break;
                 case Collider col: parts.Add((col.isTrigger ? "trigger" : "collider") + (col.enabled ? "" : " off")); break;

@@ -30,6 +30,7 @@ static class Prefabs
     public static void RegisterAll()
     {
         LobbyPrefabs.Register();
+        MapPrefabs.Register();
         foreach (string path in Paths())
         {
             if (built.Contains(path)) continue;

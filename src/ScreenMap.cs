@@ -133,7 +133,7 @@ public class ScreenMap : ScreenBase
 	{
 		ThemeManager.onThemeChanged -= this.on_theme_is_loaded_fly;
 		
-		ScreenManager.load_screen(EScreen.slots, true);
+		ScreenManager.load_screen(EScreen.slots, true, false);
 	}
 	
 
