@@ -13,6 +13,8 @@ static class Prefabs
         Resources.Register(path, builder);
     }
 
+    public static bool Has(string path) => built.Contains(path);
+
     public static string Window(EGameWindow w) => "prefabs/windows/" + (w == EGameWindow.wnd_add_found ? "wnd_add_found_new" : w.ToString());
 
     static IEnumerable<string> Paths()
@@ -31,6 +33,8 @@ static class Prefabs
     {
         LobbyPrefabs.Register();
         MapPrefabs.Register();
+        SlotPrefabs.Register();
+        WindowPrefabs.Register(); // last: the windows no area above built
         foreach (string path in Paths())
         {
             if (built.Contains(path)) continue;
