@@ -34,6 +34,8 @@ static class Prefabs
         LobbyPrefabs.Register();
         MapPrefabs.Register();
         SlotPrefabs.Register();
+        CoinPrefabs.Register();
+        WheelPrefabs.Register();
         WindowPrefabs.Register(); // last: the windows no area above built
         foreach (string path in Paths())
         {
