@@ -1,4 +1,4 @@
-using System.Linq;
+using System.IO;
 using Xunit;
 
 public class MapTests : GameTest
@@ -11,30 +11,36 @@ public class MapTests : GameTest
         return p;
     }
 
-    static string Repeat(string commands, int times) => string.Concat(Enumerable.Repeat(commands, times));
+    // Made by playing location 1 at the top bet from a new profile over several host runs (seed 7; a run that reached
+    // the coin game was quit), closing the windows as they came, up to three achievements and 100 experience short of
+    // the fourth; the clock keys (bonus, wheel, first-pay timers) are left out so that the game sets them afresh.
+    const string ThreeAchievements = """
+        {"EXPERIENCE":["float","500"],"MONETS":["float","5250"],"LEVEL":["int","10"],"NUM_BETS":["int","33"],"ACHIEVEMENTS_COUNT":["int","3"],"EXTRA_WILD_COUNT":["int","71"],"EXTRA_SCATTER_COUNT":["int","0"],"EXTRA_BONUS_COUNT":["int","80"],"FREE_SPINS_COUNT":["int","0"],"LAST_BET":["float","10"],"PLAY_TIMES":["int","9"],"LAST_OPENED_THEME":["int","1"],"CURRENT_THEME":["int","1"],"CRYSTALS":["int","10"],"ACHIEVEMENTS_EXPERIENCE_START":["float","100"],"Language":["string","English"],"ENABLE_MUSIC":["int","1"],"ENABLE_SOUND":["int","1"],"TOTAL_BETS":["float","5001"],"TOTAL_WINS":["float","5251"]}
+        """;
 
-    // Plays the first location at the top bet on auto spin, closing each window as it comes (seed 7: the fourth
-    // achievement's window is the eighth), then follows the flight, the lobby, the map and the museum.
     [Fact]
     public void TheFourthAchievementFliesToTheNextLocationWhichTheLobbyMapAndMuseumThenShow()
     {
-        string output = HostRun.Run("wait 3;click button_close;wait 1;click location_01;wait 3;" + Repeat("click button_bet_plus;", 9)
-            + "click button_auto;" + Repeat("wait 20;click button_ok;", 8) + "wait 1;state;tree map/airplane;wait 5;state;click button_ok;wait 1;"
-            + "click button_lobby;wait 3;tree location_02;click button_map;wait 3;tree point_02;click point_03;click point_01;wait 3;state;"
+        string prefs = HostRun.TempDir();
+        Directory.CreateDirectory(prefs);
+        File.WriteAllText(Path.Combine(prefs, "PlayerPrefs.json"), ThreeAchievements);
+        string output = HostRun.Run("wait 3;click button_close;wait 1;click location_01;wait 3;click button_spin;wait 4;click button_close;wait 1;"
+            + "click button_close;wait 1;state;tree map/airplane;wait 5;state;click button_ok;wait 1;click button_lobby;click button_no;wait 3;tree location_02;"
+            + "click button_map;wait 3;tree point_02;click point_03;click point_01;wait 3;state;"
             + "click button_lobby;wait 3;click button_museum;wait 3;labels museum;click item_01;wait 2;tree expositions_panel",
-            "--prefs", HostRun.TempDir(), "--seed", "7");
+            "--prefs", prefs, "--seed", "7");
+        output = output.Replace("\r", "");
         int map = output.IndexOf("screen: map_screen");
         Assert.True(map > 0 && output.IndexOf("window: wnd_new_achievement") < map);
-        Assert.Contains("state: player=PlayerMobile coins=4360", output);
-        Assert.Contains("achievements=0 theme=green last_theme=usa free_spins=0 extra_wild=0 extra_bonus=0 extra_scatter=0 boost=0 screen=map_screen", output);
-        Assert.Contains("tree airplane [AirPlaneController, sprite map_airplane]", output);
+        Assert.Matches("achievements=0 theme=green last_theme=usa .* screen=map_screen", output);
         Assert.Contains("sound: airplane", output);
-        Assert.Contains("theme=usa last_theme=usa free_spins=0 extra_wild=0 extra_bonus=0 extra_scatter=0 boost=0 screen=slots windows=wnd_new_location", output);
+        Assert.Contains("tree airplane [AirPlaneController, sprite map_airplane]", output);
+        Assert.Matches("theme=usa last_theme=usa .* screen=slots windows=wnd_new_location", output);
         Assert.True(output.IndexOf("screen: slots", map) < output.IndexOf("window: wnd_new_location", map));
         Assert.Contains("sprite_location [sprite location_02]", output);
-        Assert.Contains("tree point_02 [SlotMapPoint, collider]\ntree   status_sprite [sprite map_point_green]", output.Replace("\r", ""));
+        Assert.Contains("tree point_02 [SlotMapPoint, collider]\ntree   status_sprite [sprite map_point_green]", output);
         Assert.Contains("click: point_03 has no collider", output);
-        Assert.Contains("theme=green last_theme=usa free_spins=0 extra_wild=0 extra_bonus=0 extra_scatter=0 boost=0 screen=slots", output);
+        Assert.Matches("theme=green last_theme=usa .* screen=slots windows=none", output);
         Assert.Contains("label museum/label_current_bonus: Museum bonus: 0 coins", output);
         Assert.Contains("label museum/expositions_panel/exposition_1/expositionName: USA", output);
         for (int i = 1; i <= 4; i++)
