@@ -220,6 +220,7 @@ static class Commands
                     string.Join(" ", Enumerable.Range(0, d.size).Select(x => d.matrix[x, y] == null ? "--" : d.matrix[x, y].sprite.name.Replace("mark_", "")))))); break;
                 case UILabel l: parts.Add("label \"" + l.text.Replace("\n", "\\n") + "\"" + Look(l)); break;
                 case UISprite s: parts.Add("sprite " + s.spriteName + Look(s)); break;
+                case UITexture t when t.mainTexture != null: parts.Add("texture " + t.mainTexture.name + Look(t)); break;
                 case UIWidget w: parts.Add(w.GetType().Name + Look(w)); break;
                 case UIPanel panel: parts.Add("UIPanel at " + F(panel.transform.localPosition.x) + "," + F(panel.transform.localPosition.y)); break;
                 case Collider col: parts.Add((col.isTrigger ? "trigger" : "collider") + (col.enabled ? "" : " off")); break;

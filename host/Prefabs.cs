@@ -33,6 +33,7 @@ static class Prefabs
     {
         LobbyPrefabs.Register();
         BonusPrefabs.Register();
+        MapPrefabs.Register();
         SlotPrefabs.Register();
         CoinPrefabs.Register();
         WheelPrefabs.Register();
