@@ -84,6 +84,7 @@ namespace UnityEngine
         internal static void Reset()
         {
             foreach (var g in scene.Where(g => g.transform.parent == null).ToList()) DestroyNow(g);
+            while (scene.Count > 0) DestroyNow(scene[0]);  // what an OnDestroy above spawned (e.g. a window's answer loading a screen)
             foreach (var g in assets) { g.destroyed = true; g.components.ForEach(c => c.destroyed = true); }
             scene.Clear(); assets.Clear(); behaviours.Clear(); coroutines.Clear(); pendingDestroys.Clear();
             assetMode = 0;

@@ -104,7 +104,7 @@ public class ShopTests : GameTest
         Assert.Contains("window: wnd_add_gems", output);
         Assert.Contains("coins=5 crystals=10 ", states[0]);
         Assert.Contains("coins=5 crystals=5 ", states[1]);
-        Assert.Contains("boost=5 screen=slots windows=none", states[1]);
+        Assert.Contains("boost=5 wheel_discount=0 screen=slots windows=none", states[1]);
         Assert.Contains("window: wnd_add_found_new", output);
         Assert.Contains("label window/money_100/label_name: 3000000 Coins", output);
         Assert.Contains("label window/money_100/label_percent: +500%", output);
