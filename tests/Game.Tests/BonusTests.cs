@@ -12,9 +12,6 @@ public class BonusTests : GameTest
     const string Spin = "click button_spin;wait 6;click button_close;wait 1;";
     static readonly string[] Cycle = { "mark_02", "mark_03", "mark_04", "mark_05" };
 
-    static float Num(string output, string pattern) =>
-        float.Parse(Regex.Match(output, pattern).Groups[1].Value, CultureInfo.InvariantCulture);
-
     // One value from every `state` line, in order.
     static float[] States(string output, string key) =>
         Regex.Matches(output, @"state: .* " + key + @"=(\S+)").Select(m => float.Parse(m.Groups[1].Value, CultureInfo.InvariantCulture)).ToArray();
@@ -110,16 +107,16 @@ public class BonusTests : GameTest
         string touches = $"touch desk {112 * swap.Item1 - 336} {112 * swap.Item2 - 336};touch desk {112 * swap.Item3 - 336} {112 * swap.Item4 - 336};";
         string output = HostRun.Run(enter + touches + "wait 3;labels match3;wait 61;state;labels window;click button_close;wait 3;state",
             "--prefs", HostRun.TempDir(), "--seed", "23");
-        Assert.True(Num(output, @"labelScore: (\S+)") > 0);
+        Assert.True(HostRun.Num(output, @"labelScore: (\S+)") > 0);
         Assert.Contains("window: wnd_match3_won", output);
         Assert.Matches(@"screen: slots\n(.*\n)*state: .* screen=slots windows=none", output);
         // The states: in the slots, after the spin, at the won window, back in the slots.
         var coins = States(output, "coins");
         var scatter = States(output, "extra_scatter");
         var wild = States(output, "extra_wild");
-        Assert.Equal(Num(output, @"label1: (\S+)"), coins[2] - coins[1]);
-        Assert.Equal(Num(output, @"label2: (\S+)"), scatter[2] - scatter[1]);
-        Assert.Equal(Num(output, @"label3: (\S+)"), wild[2] - wild[1]);
+        Assert.Equal(HostRun.Num(output, @"label1: (\S+)"), coins[2] - coins[1]);
+        Assert.Equal(HostRun.Num(output, @"label2: (\S+)"), scatter[2] - scatter[1]);
+        Assert.Equal(HostRun.Num(output, @"label3: (\S+)"), wild[2] - wild[1]);
         Assert.True(coins[2] + scatter[2] + wild[2] > coins[1] + scatter[1] + wild[1]);
         Assert.Equal((coins[2], scatter[2], wild[2]), (coins[3], scatter[3], wild[3]));
     }
@@ -133,7 +130,7 @@ public class BonusTests : GameTest
         Assert.Contains("click: box_1's collider is disabled", output);
         Assert.Equal(6, Regex.Matches(output, @"label window/box_\d/wonObject/label: \+ \d+").Count);
         Assert.Matches(@"wait 4\n(.*\n)*window closed: wnd_bonus_game_box", output);
-        float prize = Num(output, @"box_3/wonObject/label: \+ (\S+)");
+        float prize = HostRun.Num(output, @"box_3/wonObject/label: \+ (\S+)");
         string won = new[] { ("ico_coins_01", "coins"), ("ico_wild_on", "extra_wild"), ("ico_scatt_on", "extra_scatter"), ("ico_crystal", "crystals") }
             .Single(k => output.Contains("sprite [sprite " + k.Item1)).Item2;
         foreach (string key in new[] { "coins", "extra_wild", "extra_scatter", "crystals" })

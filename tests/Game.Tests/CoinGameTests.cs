@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Globalization;
 using System.Linq;
 using System.Text.RegularExpressions;
 using UnityEngine;
@@ -7,9 +6,6 @@ using Xunit;
 
 public class CoinGameTests : GameTest
 {
-    static float Num(string text, string pattern) =>
-        float.Parse(Regex.Match(text, pattern).Groups[1].Value, CultureInfo.InvariantCulture);
-
     [Fact]
     public void BonusMarksFromSpinsFillThePanelWhichOpensTheCoinGameThatPaysOnce()
     {
@@ -24,11 +20,11 @@ public class CoinGameTests : GameTest
         Assert.Contains("label game/label_progress: 2", output);
         Assert.Contains("window: wnd_coingame_risk", output);
         string[] states = Regex.Matches(output, @"state: .*").Select(m => m.Value).ToArray();
-        float win = Num(output, @"label_progress: 3\s+label game/label_coins: \S+\s+label game/label_win: (\S+)");
+        float win = HostRun.Num(output, @"label_progress: 3\s+label game/label_coins: \S+\s+label game/label_win: (\S+)");
         Assert.True(win > 0);
         Assert.Contains("screen=coins_game", states[0]);
         Assert.Contains("screen=slots", states[1]);
-        Assert.Equal(Num(states[0], @"coins=(\S+)") + win, Num(states[1], @"coins=(\S+)"));
+        Assert.Equal(HostRun.Num(states[0], @"coins=(\S+)") + win, HostRun.Num(states[1], @"coins=(\S+)"));
         Assert.Equal("0/10", Regex.Matches(output, @"label_count: (\S+)").Last().Groups[1].Value);
     }
 

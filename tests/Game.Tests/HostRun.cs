@@ -1,6 +1,8 @@
 using System;
 using System.Diagnostics;
+using System.Globalization;
 using System.IO;
+using System.Text.RegularExpressions;
 
 /// <summary>Runs the host (the game's start) as its own process with typed commands and returns what it printed.</summary>
 public static class HostRun
@@ -18,6 +20,9 @@ public static class HostRun
         process.WaitForExit();
         return output + error.Result;
     }
+
+    public static float Num(string output, string pattern) =>
+        float.Parse(Regex.Match(output, pattern).Groups[1].Value, CultureInfo.InvariantCulture);
 
     public static string TempDir() => Path.Combine(Path.GetTempPath(), "game-host-" + Guid.NewGuid().ToString("N"));
 }

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Globalization;
 using System.Linq;
 using System.Text.RegularExpressions;
 using UnityEngine;
@@ -7,20 +6,17 @@ using Xunit;
 
 public class SlotTests : GameTest
 {
-    static float Num(string output, string pattern) =>
-        float.Parse(Regex.Match(output, pattern).Groups[1].Value, CultureInfo.InvariantCulture);
-
     [Fact]
     public void OneSpinChargesPaysAndGivesExperienceAsItsReelsShowAndReEntryRestoresThem()
     {
         string output = HostRun.Run("wait 3;click button_close;wait 1;click location_01;wait 3;click button_ok;wait 1;click button_spin;wait 6;state;labels slots;"
             + "tree slots;click button_ok;wait 1;click button_lobby;wait 1;click button_no;wait 3;click location_01;wait 3;tree slots", "--prefs", HostRun.TempDir(), "--seed", "7");
         Assert.Contains("screen: slots", output);
-        float bet = Num(output, @"label_bet: (\S+)"), lines = Num(output, @"label_lines: (\S+)"), win = Num(output, @"label_win: (\S+)");
+        float bet = HostRun.Num(output, @"label_bet: (\S+)"), lines = HostRun.Num(output, @"label_lines: (\S+)"), win = HostRun.Num(output, @"label_win: (\S+)");
         Assert.True(win > 0);
-        Assert.Equal(5000 - bet * lines + win, Num(output, @"state: .* coins=(\S+)"));
-        Assert.Equal(5000 - bet * lines + win, Num(output, @"label_coins: (\S+)"));
-        Assert.Equal(bet * lines, Num(output, @"state: .* experience=(\S+)"));
+        Assert.Equal(5000 - bet * lines + win, HostRun.Num(output, @"state: .* coins=(\S+)"));
+        Assert.Equal(5000 - bet * lines + win, HostRun.Num(output, @"label_coins: (\S+)"));
+        Assert.Equal(bet * lines, HostRun.Num(output, @"state: .* experience=(\S+)"));
 
         // The reels as the tree shows them (reel r, row j), paid again by the engine.
         string[] marks = Regex.Matches(output, @"UIBarabanSprite, sprite (\w+)").Select(m => m.Groups[1].Value).ToArray();
