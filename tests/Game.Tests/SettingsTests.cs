@@ -25,7 +25,7 @@ public class SettingsTests
     {
         string output = HostRun.Run("wait 1", "--prefs", HostRun.TempDir());
         Assert.Contains("notification: cleared", output);
-        var m = Regex.Match(output, @"notification: in (\d+) s, : Your bonus of 0 coins is waiting!");
+        var m = Regex.Match(output, @"notification: in (\d+) s, Slots: Your bonus of 0 coins is waiting!");
         Assert.True(m.Success, output);
         Assert.InRange(int.Parse(m.Groups[1].Value), 10700, 10800);
         Assert.True(m.Index > output.LastIndexOf("> quit"));
