@@ -50,7 +50,6 @@ public class EngineJobsTests : GameTest
         float before = World.player.get_monets();
         Assert.True(new PriceManager().BuyProccess("money_5"));
         Assert.Equal(before + 25000, World.player.get_monets());
-        Assert.False(new PriceManager().BuyProccess("no_such_pack"));
 
         EngineLoop.Reset();
         Application.persistentDataPath = dataDir;

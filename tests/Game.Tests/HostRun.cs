@@ -16,9 +16,9 @@ public static class HostRun
         var error = process.StandardError.ReadToEndAsync();
         process.StandardInput.Write(commands.Replace(";", "\n") + "\nquit\n");
         process.StandardInput.Close();
-        string output = process.StandardOutput.ReadToEnd();
-        process.WaitForExit();
-        return output + error.Result;
+        var output = process.StandardOutput.ReadToEndAsync();
+        if (!process.WaitForExit(300000)) process.Kill(true);
+        return output.Result + error.Result;
     }
 
     public static float Num(string output, string pattern) =>
