@@ -99,7 +99,12 @@ public class UIWindow : WindowBase
 			}
 		}
 	}
-	public override void Init(object init_vars) { windowData.m_CloseEvent = null; init(as_args(init_vars), close, windowData); }
+	public override void Init(object init_vars)
+	{
+		// WindowBase runs the close callback once, so on_hide_finish must not run it again.
+		windowData.m_CloseEvent = null;
+		init(as_args(init_vars), close, windowData);
+	}
 	
 	private int location_id = 1;
 	private string artifact_name = string.Empty;
