@@ -10,15 +10,11 @@ public static class WindowPrefabs
     static readonly Dictionary<EGameWindow, string[]> Handlers = new Dictionary<EGameWindow, string[]>
     {
         { EGameWindow.wnd_first_pay, new[] { "buy_first" } },
-        { EGameWindow.wnd_bonus_game, new[] { "bonus_game" } },
         { EGameWindow.wnd_free_spins, new[] { "free_spin" } },
         { EGameWindow.wnd_stop_extra_game, new[] { "on_yes", "on_no" } },
         { EGameWindow.wnd_coingame_risk, new[] { "on_yes", "on_no" } },
-        { EGameWindow.wnd_match3_won, new[] { "bonus_game_close", "bonus_game_continue" } },
-        { EGameWindow.wnd_win_wheel_fortune, new[] { "wheel_again" } },
         { EGameWindow.wnd_rating_ok, new[] { "on_rate" } },
         { EGameWindow.wnd_update_gms, new[] { "on_update_gms" } },
-        { EGameWindow.wnd_extra_pack, new[] { "buy_extra_pack" } },
     };
 
     // Runs after every other area's Register, so their own windows stay theirs.
