@@ -17,10 +17,7 @@ static class BonusPrefabs
         root.AddComponent<ScreenMatch3>();
         var m = root.AddComponent<Match3Manager>();
 
-        var bg = B.Add<SlotTextureLoader>(root, "background", 0, 0, 10);
-        bg.gameObject.AddComponent<UITexture>();
-        bg.texture_name = "bg_match3";
-        bg.use_transition = true;
+        B.Background(root, "background", "bg_match3", 0, 0, 10);
 
         // 784 units wide (UIDesk.width), shown at 0.75 on the right of the screen.
         m.desk = B.Add<UIDesk>(root, "desk", 150, -20);

@@ -49,4 +49,14 @@ static class B
         s.spriteName = sprite;
         return s;
     }
+
+    // A background texture whose loader hides the loading overlay once the texture arrives.
+    public static UITexture Background(GameObject parent, string name, string texture, float x = 0, float y = 0, float z = 4)
+    {
+        var t = Add<UITexture>(parent, name, x, y, z);
+        var loader = t.gameObject.AddComponent<SlotTextureLoader>();
+        loader.texture_name = texture;
+        loader.use_transition = true;
+        return t;
+    }
 }

@@ -26,10 +26,7 @@ static class CoinPrefabs
     {
         var root = B.Obj(null, "coins_game");
         var screen = root.AddComponent<ScreenCoinsGame>();
-        var bg = B.Add<SlotTextureLoader>(root, "background", 0, 0, 10);
-        bg.gameObject.AddComponent<UITexture>();
-        bg.texture_name = "bg_coins_game";
-        bg.use_transition = true;
+        B.Background(root, "background", "bg_coins_game", 0, 0, 10);
 
         var game = B.Obj(root, "game");
         var h = screen.gameHandler = game.AddComponent<MiniGameDropCoinHandler>();

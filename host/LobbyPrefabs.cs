@@ -17,10 +17,7 @@ static class LobbyPrefabs
         var root = B.Obj(null, "lobby_new");
         var screen = root.AddComponent<LobbyScreenHandler>();
 
-        var bg = B.Add<SlotTextureLoader>(root, "background", 0, 0, 10);
-        bg.gameObject.AddComponent<UITexture>();
-        bg.texture_name = "bg_lobby";
-        bg.use_transition = true;
+        B.Background(root, "background", "bg_lobby", 0, 0, 10);
 
         var menu = B.Obj(root, "menu").AddComponent<MainMenuCommands>();
         B.Add<PromoController>(root, "PROMO").promo_url = PromoUrl;

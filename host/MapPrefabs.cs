@@ -22,7 +22,7 @@ static class MapPrefabs
         screen.map_object = drag.AddComponent<UIDragObject>();
         var map = B.Obj(root, "map");
         screen.map_object.target = map.transform;
-        screen.map_bg = Background(map, "map_bg", "bg_map");
+        screen.map_bg = B.Background(map, "map_bg", "bg_map");
         screen.points = new SlotMapPoint[16];
         screen.line = new BezierLine { points = new Vector3[16] };
         for (int i = 0; i < 16; i++)
@@ -50,7 +50,7 @@ static class MapPrefabs
         var root = B.Obj(null, "slot_museum");
         root.AddComponent<ScreenMuseum>();
         var m = root.AddComponent<SlotMuseumController>();
-        m.museum_bg = Background(root, "museum_bg", "bg_museum", -1020, 400, 3).transform;
+        m.museum_bg = B.Background(root, "museum_bg", "bg_museum", -1020, 400, 3).transform;
         m.label_current_bonus = B.Label(root, "label_current_bonus", 0, 280, "");
         m.label_find_artifacts = B.Label(root, "label_find_artifacts", 0, -170, "Play this location to find its artifacts");
         m.expositions_panel = B.Obj(root, "expositions_panel").transform;
@@ -88,7 +88,7 @@ static class MapPrefabs
         var root = B.Obj(null, "museum");
         root.AddComponent<ScreenMuseum>();
         var m = root.AddComponent<MuseumController>();
-        Background(root, "museum_bg", "bg_museum", 0, 0, 3);
+        B.Background(root, "museum_bg", "bg_museum", 0, 0, 3);
         m.textures = Artefacts(root);
         m.label_bonus = B.Label(root, "label_bonus", 0, 280, "");
         B.Button(root, "button_lobby", -400, 260, 120, 80, root, "on_lobby");
@@ -104,15 +104,5 @@ static class MapPrefabs
             a[i].gameObject.AddComponent<SlotTextureLoader>();
         }
         return a;
-    }
-
-    // A texture whose loader closes the loading overlay (Transition) once it arrives.
-    static UITexture Background(GameObject parent, string name, string texture, float x = 0, float y = 0, float z = 4)
-    {
-        var t = B.Add<UITexture>(parent, name, x, y, z);
-        var loader = t.gameObject.AddComponent<SlotTextureLoader>();
-        loader.texture_name = texture;
-        loader.use_transition = true;
-        return t;
     }
 }

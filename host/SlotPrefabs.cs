@@ -14,10 +14,7 @@ static class SlotPrefabs
         root.AddComponent<ScreenSlots>();
         var slots = root.AddComponent<UISlotController>();
 
-        var bg = B.Add<SlotTextureLoader>(root, "background", 0, 0, 10);
-        bg.gameObject.AddComponent<UITexture>();
-        bg.texture_name = "bg_slots";
-        bg.use_transition = true;
+        B.Background(root, "background", "bg_slots", 0, 0, 10);
 
         slots.label_coins = B.Label(root, "label_coins", -300, 290, "0");
         slots.label_bet = B.Label(root, "label_bet", -260, -300, "0");

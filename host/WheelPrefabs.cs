@@ -19,10 +19,7 @@ static class WheelPrefabs
     {
         var root = B.Obj(null, "wheel");
         var screen = root.AddComponent<ScreenWheel>();
-        var bg = B.Add<SlotTextureLoader>(root, "background", 0, 0, 10);
-        bg.gameObject.AddComponent<UITexture>();
-        bg.texture_name = "bg_wheel";
-        bg.use_transition = true;
+        B.Background(root, "background", "bg_wheel", 0, 0, 10);
 
         var wheel = B.Sprite(root, "wheel", 0, -60, "wheel_fortune").gameObject;
         screen.wheel = wheel.transform;
