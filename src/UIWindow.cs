@@ -214,7 +214,11 @@ public class UIWindow : WindowBase
 		{	
 			World.player.update_crystals_count(-10);
 			hide();
-			GUIWheelOfFortuneHandler.Replay();
+			// The daily wheel screen and the lobby wheel window share this prize window.
+			if (ScreenManager.get_current_screen().GetScreenType() == EScreen.wheel)
+				ScreenWheel.Replay();
+			else
+				GUIWheelOfFortuneHandler.Replay();
 		}
 	}
 

@@ -12,6 +12,18 @@ public class Window_FirstPay : UIWindow
 	}
 
 	/// <summary>
+	/// Shows the offered pack (the one buy_first buys): its name, price and bonus, as the shop rows do.
+	/// </summary>
+	public override void Init(object init_vars)
+	{
+		base.Init(init_vars);
+		Price price = GameConfData.Instance.m_priceManager.GetFirstBonusPrice();
+		label1.text = price.GetProductName();
+		label2.text = price.GetPriceStr();
+		label3.text = price.GetPercentText();
+	}
+
+	/// <summary>
 	/// Ends the offer after the first pack is bought: the player's timer expires and the TimerManager
 	/// entry stops.
 	/// </summary>

@@ -43,6 +43,15 @@ public class WheelTests : GameTest
         Assert.Contains("screen=lobby windows=none", s[2]);
         Assert.Matches(@"wheel_button/timer_view: 23:59:\d\d", o);
         Assert.Single(Regex.Matches(o, "screen: wheel"));
+
+        // "Again" on the daily screen charges 10 crystals and spins anew; that prize's OK returns to the lobby.
+        string again = HostRun.Run("wait 2;click wheel_button;wait 2;click button_push;wait 7;click button_wheel_again;wait 2;state;click button_push;wait 7;click button_ok;wait 2;state",
+            "--prefs", ExpiredProfile(), "--seed", "3");
+        s = States(again);
+        Assert.Contains("crystals=0 ", s[0]);
+        Assert.Contains("screen=wheel windows=none", s[0]);
+        Assert.Equal(2, Regex.Matches(again, "window: wnd_win_wheel_fortune").Count);
+        Assert.Contains("screen=lobby windows=none", s[1]);
     }
 
     [Fact]

@@ -10,8 +10,9 @@ public class WindowTests : GameTest
     public void TheFirstPayOfferShowsAfterTheLobbyAndClosesByItsButtonOrBack()
     {
         string prefs = HostRun.TempDir();
-        string output = HostRun.Run("wait 2;state;click button_close;wait 1;state", "--prefs", prefs);
+        string output = HostRun.Run("wait 2;state;labels window;click button_close;wait 1;state", "--prefs", prefs);
         Assert.Contains("window: wnd_first_pay", output);
+        Assert.Contains("window/label1: 25.000 Coins\nlabel window/label2: $1.99\nlabel window/label3: +150%", output);
         Assert.Contains("windows=wnd_first_pay queued=1", output);
         Assert.Contains("window closed: wnd_first_pay", output);
         Assert.Contains("windows=none queued=0", output);
