@@ -27,6 +27,7 @@ public class BoxGameController : MonoBehaviour {
 
     void OnLoadClosedTexture(object sender, System.EventArgs e)
     {
+        if (this == null) return;
         Texture2D tx = (Texture2D)sender;
         closed_material.mainTexture = tx;
         for (int i = 0; i < boxes.Length; i++)
@@ -42,6 +43,7 @@ public class BoxGameController : MonoBehaviour {
 
     void OnLoadOpenedTexture(object sender, System.EventArgs e)
     {
+        if (this == null) return;
         Texture2D tx = (Texture2D)sender;
         opened_material.mainTexture = tx;
         for (int i = 0; i < boxes.Length; i++)
@@ -119,9 +121,13 @@ public class BoxGameController : MonoBehaviour {
             boxes[i].texture_close_box.material = null;
         }
 
-        // Throws if either texture never finished loading, since mainTexture is then null.
-        ResourcesDownloader.Unload(opened_material.mainTexture.name, EResourceType.texture);
-        ResourcesDownloader.Unload(closed_material.mainTexture.name, EResourceType.texture);
+        // A texture still loading is left in the cache for the next box game.
+        if (opened_material.mainTexture != null)
+            ResourcesDownloader.Unload(opened_material.mainTexture.name, EResourceType.texture);
+        if (closed_material.mainTexture != null)
+            ResourcesDownloader.Unload(closed_material.mainTexture.name, EResourceType.texture);
+        Destroy(opened_material);
+        Destroy(closed_material);
         opened_material = null;
         closed_material = null;
 	}

@@ -150,7 +150,10 @@ public class ScreenMap : ScreenBase
 		// Tapping the already selected point loads the slots screen directly, without a forced
 		// call.
 		if (point.IsSelected() && !forse)
+		{
 			instance.on_theme_is_loaded(null, null);
+			return;
+		}
 
 		for(int i=0;i<instance.points.Length;i++)
 		{

@@ -161,7 +161,10 @@ public class SlotMapController : MonoBehaviour
 		// Clicking the already selected point loads the slots screen at once instead of switching
 		// themes.
 		if(point.IsSelected() && forse == false)
+		{
 			  instance.on_theme_is_loaded(null, null);
+			  return;
+		}
 		
 		for (int i = 0; i < instance.points.Length; ++i)
 		{

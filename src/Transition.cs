@@ -37,6 +37,9 @@ public class Transition : MonoBehaviour
 		}
 		if (_enable)
 		{
+			// A fade-out still running would hide the overlay again when it ends.
+			foreach (TweenAlpha tween in instance.GetComponentsInChildren<TweenAlpha>(true))
+				tween.enabled = false;
 			instance.spriteLoader.gameObject.active = true;
 			instance.spriteLoader.alpha = 1f;
 			instance.spriteLoader.GetComponent<UISpriteAnimation>().Restart();

@@ -105,8 +105,8 @@ public class UILineRenderer : UISprite
     public static Vector3 RotateVector(Vector3 v, float angle)
     {
         var angleV = v;
-        float sine = Mathf.Sin(angle);
-        float cosine = Mathf.Cos(angle);
+        float sine = Mathf.Sin(angle * Mathf.Deg2Rad);
+        float cosine = Mathf.Cos(angle * Mathf.Deg2Rad);
 
         var tx = angleV.x;
         var ty = angleV.y;
@@ -116,6 +116,8 @@ public class UILineRenderer : UISprite
     }
 
     private Vector3 GetCrossPoint(Vector3 v1_1, Vector3 v1_2, Vector3 v2_1, Vector3 v2_2){
+        // Edges running on in the same direction never cross: the joint is the edge's own end.
+        if ((v1_2 - v1_1).normalized == (v2_2 - v2_1).normalized) return v1_2;
         Vector3 v1_1_n = v1_1 + (v1_1 - v1_2).normalized * 100;
         Vector3 v1_2_n = v1_2 + (v1_2 - v1_1).normalized * 100;
         Vector3 v2_1_n = v2_1 + (v2_1 - v2_2).normalized * 100;

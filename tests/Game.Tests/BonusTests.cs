@@ -140,4 +140,26 @@ public class BonusTests : GameTest
             Assert.Equal(values[2], values[3]);
         }
     }
+
+    [Fact]
+    public void ABoxWindowClosedWhileItsTexturesLoadUnloadsTheOneThatCameAndLeavesTheLateOneCached()
+    {
+        World.player = new PlayerMobile();
+        World.player.init((s, e) => { });
+        BonusPrefabs.Register();
+        var errors = new System.Collections.Generic.List<string>();
+        Action<string> log = line => { if (line.StartsWith("error")) errors.Add(line); };
+        EngineLoop.Output += log;
+        try
+        {
+            // Each download takes a frame: the closed-box art comes in the first, the opened one in the second.
+            UnityEngine.Object.Destroy(UnityEngine.Object.Instantiate(Resources.Load(Prefabs.Window(EGameWindow.wnd_bonus_game_box))));
+            EngineLoop.Run(0.5f);
+        }
+        finally { EngineLoop.Output -= log; }
+        Assert.Empty(errors);
+        Assert.Null(ResourcesDownloader.GetFromCache("game_box_1"));
+        Assert.IsType<Texture2D>(ResourcesDownloader.GetFromCache("game_box_2"));
+        ResourcesDownloader.Unload("game_box_2", EResourceType.texture);
+    }
 }

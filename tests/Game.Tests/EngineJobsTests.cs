@@ -57,4 +57,32 @@ public class EngineJobsTests : GameTest
         World.player.init((s, e) => { });
         Assert.Equal(before + 25000, World.player.get_monets());
     }
+
+    [Fact]
+    public void TheLoadingOverlayShownAgainWhileItFadesOutStaysShown()
+    {
+        var go = new GameObject("Transition");
+        go.SetActive(false);
+        var transition = go.AddComponent<Transition>();
+        transition.collider = go.AddComponent<BoxCollider>();
+        transition.sprite = new GameObject("sprite").AddComponent<UISprite>();
+        transition.spriteLoader = new GameObject("sprite_loader").AddComponent<UISprite>();
+        transition.spriteLoader.gameObject.AddComponent<UISpriteAnimation>();
+        transition.labelLoading = new GameObject("label_loading").AddComponent<UILabel>();
+        foreach (UIWidget w in new UIWidget[] { transition.sprite, transition.spriteLoader, transition.labelLoading })
+            w.transform.parent = go.transform;
+        go.SetActive(true);
+
+        Transition.Set(false);
+        EngineLoop.Run(0.2f);
+        Transition.Set(true);
+        EngineLoop.Run(1f);
+        Assert.True(Transition.isActive());
+        Assert.Equal(1f, transition.sprite.alpha);
+        Assert.True(transition.spriteLoader.gameObject.activeSelf);
+
+        Transition.Set(false);
+        EngineLoop.Run(1f);
+        Assert.False(Transition.isActive());
+    }
 }

@@ -84,4 +84,21 @@ public class MapTests : GameTest
         p.set_experience(start + GameData.ach_levels[5]);
         Assert.True(p.check_new_achievements());
     }
+
+    [Fact]
+    public void TheRouteLineIsAsWideAsSetAcrossItsPointsAndAStraightJointStaysOnTheLine()
+    {
+        var atlas = new UnityEngine.GameObject("atlas").AddComponent<UIAtlas>();
+        atlas.spriteMaterial = new UnityEngine.Material(UnityEngine.Shader.Find("Unlit/Transparent Colored")) { mainTexture = new UnityEngine.Texture2D(4, 4) };
+        atlas.spriteList.Add(new UIAtlas.Sprite { name = "map_line" });
+        var line = new UnityEngine.GameObject("line").AddComponent<UILineRenderer>();
+        line.atlas = atlas;
+        line.points = new[] { new UnityEngine.Vector3(0, 0), new UnityEngine.Vector3(10, 0), new UnityEngine.Vector3(20, 0) };
+        var verts = new BetterList<UnityEngine.Vector3>();
+        line.OnFill(verts, new BetterList<UnityEngine.Vector2>(), new BetterList<UnityEngine.Color>());
+        var expected = new[] { (0, -5), (0, 5), (10, 5), (10, -5), (10, -5), (10, 5), (20, 5), (20, -5) };
+        Assert.Equal(expected.Length, verts.size);
+        for (int i = 0; i < verts.size; i++)
+            Assert.True(verts[i] == new UnityEngine.Vector3(expected[i].Item1, expected[i].Item2), i + ": " + verts[i]);
+    }
 }
