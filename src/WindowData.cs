@@ -35,12 +35,12 @@ public class WindowData
 
 	public void show()
 	{
-
+		GameObject window = null;
 		try
 		{
 			// Prefab path comes from the enum name, with one remapped entry in get_window_name.
 			GameObject prefab = (GameObject)Resources.Load("prefabs/windows/" + get_window_name(window_name));
-			GameObject window = (GameObject)GameObject.Instantiate(prefab);
+			window = (GameObject)GameObject.Instantiate(prefab);
 			window.tag = "Window";
 			// Requires an object named "Anchor" in the scene; without it the exception is caught
 			// and the window is not shown.
@@ -62,8 +62,13 @@ public class WindowData
 
 			World.player.store_state();
 		}
-		catch (System.Exception)
+		catch (System.Exception e)
 		{
+			// A window left half built is destroyed, which closes it; one that never got a
+			// WindowBase leaves the queue in WindowManager.show_next_window.
+			Debug.LogException(e);
+			if (this.transform == null && window != null)
+				GameObject.Destroy(window);
 		}
 	}
 

@@ -24,6 +24,8 @@ public class WindowManager
 		// windowsList, so closing it does not advance the queue.
 		modal_window = new WindowData{window_name = _window_name, init_vars = _init_vars, m_CloseEvent = close_evnt, isModal = true};
 		modal_window.show();
+		if (modal_window.transform == null)
+			return;
 
 		// Moves the modal's parent further back than every "Window"-tagged object, so it draws
 		// above windows already open.
@@ -109,6 +111,12 @@ public class WindowManager
 			// The head stays in the list while shown; it is removed only when it closes.
 			current_window = windowsList[0];
 			current_window.show();
+			if (current_window != null && current_window.transform == null && current_window.windowBase == null)
+			{
+				windowsList.Remove(current_window);
+				current_window = null;
+				show_next_window();
+			}
 		}
 		else
 		{

@@ -58,6 +58,8 @@ public class SlotTests : GameTest
         Assert.False(UISlotController.isPlaying);
 
         p.set_free_spins_count(0);
+        new GameObject("Anchor");
+        Resources.Register(Prefabs.Window(EGameWindow.wnd_add_found), () => WindowPrefabs.Build(EGameWindow.wnd_add_found));
         float cost = p.get_last_bet() * p.get_last_bet_lines();
         p.update_monets(cost - 1 - p.get_monets());
         slots.on_button_spin();

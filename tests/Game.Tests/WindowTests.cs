@@ -68,6 +68,34 @@ public class WindowTests : GameTest
     }
 
     [Fact]
+    public void AWindowThatCannotBeShownIsReportedAndTheQueueMovesOn()
+    {
+        Scene();
+        var errors = new List<string>();
+        Action<string> log = line => { if (line.StartsWith("error")) errors.Add(line); };
+        EngineLoop.Output += log;
+        try
+        {
+            // With no Anchor a window has nowhere to go; with one, wnd_purchase_ok's init fails on its location.
+            UnityEngine.Object.DestroyImmediate(GameObject.Find("Anchor"));
+            WindowManager.show_modal_window(EGameWindow.wnd_coingame_risk);
+            WindowManager.add_window_to_show_list(EGameWindow.wnd_first_pay);
+            WindowManager.show_windows_list();
+            EngineLoop.Run(0.5f);
+            Assert.Equal(0, WindowManager.count_window_in_list());
+            new GameObject("Anchor");
+            WindowManager.add_window_to_show_list(EGameWindow.wnd_purchase_ok, new Dictionary<string, string> { { "location", "first" } });
+            WindowManager.add_window_to_show_list(EGameWindow.wnd_stop_extra_game);
+            WindowManager.show_windows_list();
+            EngineLoop.Run(1f);
+        }
+        finally { EngineLoop.Output -= log; }
+        Assert.Equal(3, errors.Count);
+        Assert.Equal(new[] { "wnd_stop_extra_game" }, Open());
+        Assert.Equal(1, WindowManager.count_window_in_list());
+    }
+
+    [Fact]
     public void TheFirstPayOfferRunsUntilItsTimerIsDeleted()
     {
         World.player = new PlayerMobile();
@@ -92,6 +120,10 @@ public class WindowTests : GameTest
         };
         World.player = new PlayerMobile();
         World.player.init((s, e) => { });
+        // The first-pay window reads World's settings for its price; an inactive World runs nothing.
+        var world = new GameObject("World");
+        world.SetActive(false);
+        World.instance = world.AddComponent<World>();
         foreach (EGameWindow w in new[] { EGameWindow.wnd_first_pay, EGameWindow.wnd_purchase_ok, EGameWindow.wnd_coingame_risk, EGameWindow.wnd_stop_extra_game })
             Resources.Register("prefabs/windows/" + w, () => WindowPrefabs.Build(w));
     }
