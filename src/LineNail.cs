@@ -20,7 +20,7 @@ public class LineNail : MonoBehaviour {
 	private void Create() {
 		NailHandler[] childs = transform.GetComponentsInChildren<NailHandler> ();
 		for(int i = childs.Length - 1; i >= 0; i--)
-			Destroy (childs[i]);
+			Destroy (childs[i].gameObject);
 		// With defaults, offset 64 and count 10: start_pos.x = -160. Each nail sits at 2 ×
 		// start_pos.x + i × 64, giving -320 up to 256.
 		Vector3 start_pos = new Vector3( - (m_Offset * m_Count)/4, 0, 0);

@@ -37,7 +37,7 @@ public class ScratchHandler : MonoBehaviour
 	void ChangeColorEx(int x, int y)
 	{
 		if(x<0 || y<0) return;
-		if (x + m_Lastick.width < m_TxtOver.width && y + m_Lastick.height < m_TxtOver.height)
+		if (x + m_Lastick.width <= m_TxtOver.width && y + m_Lastick.height <= m_TxtOver.height)
 		{  
 			Color[] arr_color = m_TxtOver.GetPixels(x,y,m_Lastick.width,m_Lastick.height);;
 

@@ -31,11 +31,14 @@ public class SlotBoostButton : MonoBehaviour
 
 	private void OnBoostCountChanged()
 	{
-		// Only ever disables; nothing here re-enables the button when the counter drops back to
-		// zero.
+		// Disabled while a boost runs; enabled again when the counter drops back to zero.
 		if (World.player.get_boost_counter() > 0)
 		{
 			SetButtonEnable(false);
+		}
+		else
+		{
+			SetButtonEnable(true);
 		}
 	}
 	

@@ -42,10 +42,11 @@ public class SocialRatingWindow : MonoBehaviour
 		    friends_rating_data = ratingData;
 		else
 			overall_rating_data = ratingData;
-		// Only appends rows; the click handlers clear the table first.
-		ratingData.users.ForEach((SocialUser user) => {		
-			InitRatingItem(user);														  	
-		});
+		// Only appends rows, and only those of the tab shown; the click handlers clear the table first.
+		if(ratingData.is_friend == is_friens_rating)
+			ratingData.users.ForEach((SocialUser user) => {		
+				InitRatingItem(user);														  	
+			});
 		
 		ratingGrid.repositionNow = true;	
 		// Both labels take their positions from whichever data set arrived last.

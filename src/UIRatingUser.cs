@@ -20,6 +20,7 @@ public class UIRatingUser : MonoBehaviour
 	private EUserKind userKind;
 	internal bool is_selected_for_invite = false;
 	internal SocialUser social_user;
+	WWW www;
 	
 	/// <summary>
 	/// Fills a leaderboard row; the avatar is downloaded only when a URL is given.
@@ -65,7 +66,7 @@ public class UIRatingUser : MonoBehaviour
 			yield return 0;
 		}
 		
-		WWW www = new WWW(user.image_url);
+		www = new WWW(user.image_url);
 		yield return www;
 		if (www.error == null)
 		{			
@@ -90,12 +91,14 @@ public class UIRatingUser : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// Destroys the avatar texture this row used, except for the fb kind.
+	/// Destroys the avatar texture this row downloaded; the user's cached image is shared and stays.
 	/// </summary>
 	void OnDestroy()
 	{
 		StopAllCoroutines();		
-		if( textureAvatar!= null && textureAvatar.material != null && userKind != EUserKind.fb)
+		if (www != null)
+			www.Dispose();
+		if( textureAvatar!= null && textureAvatar.material != null && userKind != EUserKind.fb && textureAvatar.material.mainTexture != social_user.image)
 		{	
 			Destroy(textureAvatar.material.mainTexture);
 		}		

@@ -112,4 +112,19 @@ public class ShopTests : GameTest
         Assert.Contains("billing: purchase money_5 failed: unpaid", output);
         Assert.Equal(states[1].Replace("windows=none", "windows=wnd_add_found_new").Replace("queued=0", "queued=1"), states[2]);
     }
+
+    [Fact]
+    public void TheBoostButtonIsOffWhileABoostRunsAndOnAgainWhenItEnds()
+    {
+        World.player = new PlayerMobile();
+        World.player.init((s, e) => { });
+        var slots = new GameObject("slots");
+        ShopPrefabs.AddToSlots(slots);
+        var button = slots.GetComponentInChildren<SlotBoostButton>();
+        World.player.set_boost_counter(5);
+        Assert.False(button.m_collider.enabled);
+        World.player.set_boost_counter(0);
+        Assert.True(button.m_collider.enabled);
+        Assert.Equal("but_boost_on", button.spriteBg.spriteName);
+    }
 }

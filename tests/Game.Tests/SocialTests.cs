@@ -89,6 +89,25 @@ public class SocialTests : GameTest
     }
 
     [Fact]
+    public void ARatingRowShowingAUsersCachedPictureLeavesItWhenTheRowGoes()
+    {
+        var shared = new Texture2D(3, 2);
+        var go = new GameObject("row");
+        go.SetActive(false);
+        var row = go.AddComponent<UIRatingUser>();
+        row.textureAvatar = go.AddComponent<UITexture>();
+        row.labelPosition = go.AddComponent<UILabel>();
+        row.labelName = row.labelScore = row.labelPosition;
+        go.SetActive(true);
+        row.Init(new SocialUser { name = "ann", image = shared, image_url = Path.Combine(dataDir, "none.png") });
+        EngineLoop.Run(0.2f);
+        Assert.Same(shared, row.textureAvatar.mainTexture);
+        UnityEngine.Object.Destroy(go);
+        EngineLoop.Run(0.2f);
+        Assert.True(shared != null);
+    }
+
+    [Fact]
     public void ScoreButtonsAskForGooglePlayServicesOrSubmitTheScore()
     {
         string without = Host("GPG_TEST_ACCOUNT=ann@example.com", "wait 2;back;wait 1;click button_score;wait 1;state;click button_update_gms;wait 1",
