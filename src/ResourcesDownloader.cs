@@ -66,8 +66,7 @@ public class ResourcesDownloader : MonoBehaviour
         WWW w = new WWW(path);
         yield return w;
 
-        // On failure the entry stays cached with a null resource, so later requests for that name
-        // only queue callbacks that are never called.
+        // On failure the entry is dropped, so the next request for that name fetches it again.
         if (w.error == null && w.assetBundle != null)
         {
             switch (resInfo.type)
@@ -92,6 +91,7 @@ public class ResourcesDownloader : MonoBehaviour
         else
         {
             Debug.Log("Error load bundle - " + w.error);
+            cache.Remove(resInfo.name);
         }
         if (w != null)
             w.Dispose();
@@ -166,7 +166,8 @@ public class ResourceInfo
         {
             case EResourceType.atlas:
                 UIAtlas atlas = (UIAtlas)recource;
-                Resources.UnloadAsset(atlas.spriteMaterial.mainTexture);
+                if (atlas != null)
+                    Resources.UnloadAsset(atlas.spriteMaterial.mainTexture);
                 recource = null;
                 break;
             case EResourceType.texture:

@@ -57,7 +57,8 @@ public class UIAtlasDownloader : MonoBehaviour
             string res_name = atlas_name;
             if (in_theme)
                 res_name = ThemeManager.CurrentTheme.ToString() + "_" + res_name;
-            atlas.spriteMaterial.mainTexture = null;
+            if (atlas.spriteMaterial != null)
+                atlas.spriteMaterial.mainTexture = null;
             atlas.spriteMaterial = null;
             atlas = null;
             ResourcesDownloader.Unload(res_name, EResourceType.atlas);

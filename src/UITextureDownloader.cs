@@ -42,6 +42,7 @@ public class UITextureDownloader : MonoBehaviour
             if (ui_texture != null)
             {
                 // A new material is created per texture and destroyed in OnDestroy.
+                DestroyImmediate(ui_texture.material);
                 ui_texture.material = new Material(Shader.Find(transparent ? "Unlit/Transparent Colored" : "Unlit/Texture"));
                 ui_texture.material.mainTexture = (Texture2D)sender;
                 if (use_pixel_perfect)

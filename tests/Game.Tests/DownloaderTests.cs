@@ -39,7 +39,7 @@ public class DownloaderTests : GameTest
     }
 
     [Fact]
-    public void AFailedDownloadLeavesTheNameUnresolvedAndIsNotRetried()
+    public void AFailedDownloadIsFetchedAgainOnTheNextRequestAndAPendingOneUnloads()
     {
         string name = "missing_" + Guid.NewGuid().ToString("N");
         var log = new List<string>();
@@ -52,8 +52,10 @@ public class DownloaderTests : GameTest
             EngineLoop.Run(0.2f);
             Assert.Contains(log, l => l.StartsWith("Error load bundle - "));
             ResourcesDownloader.Download(name, EResourceType.atlas, (s, e) => calls++);
-            Assert.Equal(0, Downloads(name));
+            Assert.Equal(1, Downloads(name));
+            ResourcesDownloader.Unload(name, EResourceType.atlas);
             EngineLoop.Run(0.2f);
+            Assert.Equal(2, log.Count(l => l.StartsWith("Error load bundle - ")));
             Assert.Equal(0, calls);
             Assert.Null(ResourcesDownloader.GetFromCache(name));
         }
