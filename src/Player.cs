@@ -486,6 +486,7 @@ public abstract class Player
         if(next_theme < 17)
         {
             flag_can_open_theme = true;
+            m_can_open_theme = true;
             m_last_theme = (ETheme)next_theme;
             return true;
         }

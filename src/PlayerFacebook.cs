@@ -70,10 +70,10 @@ public class PlayerFacebook : Player
         string parseAccessToken = FacebookManager.instance.GetAccessToken();
         DateTime parseExpiration = FacebookManager.instance.GetExpireToken();
 
-        // parseUser and isInited are set only in this continuation, after the login task finishes.
+        // parseUser and isInited are set only in this continuation, after the login task succeeds.
         ParseFacebookUtils.LogInAsync(fbUserID, parseAccessToken, parseExpiration).ContinueWith(t =>
        {
-           if(t.IsCompleted)
+           if(!t.IsFaulted)
            {
                parseUser = ParseUser.CurrentUser;
                Check_save_data();

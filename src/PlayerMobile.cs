@@ -65,12 +65,12 @@ public class PlayerMobile : Player
 
 
 	/// <summary>
-	/// Baseline for achievement progress: experience_on_level(level) plus the experience within the
+	/// Baseline for achievement progress: experience_on_level(level - 1) plus the experience within the
 	/// level.
 	/// </summary>
 	private void SetStartExperience()
 	{
-		PlayerPrefs.SetFloat(KEY_ACHIEVEMENTS_EXPERIENCE_START, GameData.experience_on_level(PlayerPrefs.GetInt(KEY_LEVEL)) + PlayerPrefs.GetFloat(KEY_EXPERIENCE));
+		PlayerPrefs.SetFloat(KEY_ACHIEVEMENTS_EXPERIENCE_START, GameData.experience_on_level(PlayerPrefs.GetInt(KEY_LEVEL) - 1) + PlayerPrefs.GetFloat(KEY_EXPERIENCE));
 	}
 
 	public override int get_boost_counter()

@@ -3,6 +3,8 @@ using Xunit;
 
 public class MapTests : GameTest
 {
+    class MemoryPlayer : Player { }
+
     static PlayerMobile NewPlayer()
     {
         var p = new PlayerMobile();
@@ -69,12 +71,19 @@ public class MapTests : GameTest
         // Theme 16 with the count parked at 4 reads the table's last entry: nothing more to earn.
         p.set_experience(1e9f);
         Assert.False(p.check_new_achievements());
+
+        Player m = new MemoryPlayer();
+        for (int i = 0; i < 4; i++) m.update_achievements_count();
+        Assert.True(m.can_open_theme());
+        m.reset_flag_open_theme();
+        Assert.False(m.can_open_theme());
     }
 
     [Fact]
     public void ANewAchievementIsCheckedAgainstTheEntryOfTheLastThemeAndItsCount()
     {
         var p = NewPlayer();
+        Assert.Equal(p.get_total_expirience(), p.get_achievements_experience_start());
         p.open_next_theme();
         p.update_achievements_count();
         // Theme 2 with one achievement reads entry 5, counted from the experience at the start.

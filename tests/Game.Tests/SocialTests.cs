@@ -41,6 +41,9 @@ public class SocialTests : GameTest
         FB.TestUserId = "2001";
         try
         {
+            var none = new PlayerFacebook();
+            none.init(null);
+            Assert.False(none.isInited);
             FB.Init(null);
             FacebookManager.me.id = FB.UserId;
             var p = new PlayerFacebook();
