@@ -60,7 +60,7 @@ public class OpenIABSlots : MonoBehaviour
             //get bonus coins
             str = str.Replace("&bonus_coins", World.player.get_bonus_coins().ToString());
         }
-        var time = World.player.get_next_bonus_time();
+        var time = World.player != null ? World.player.get_next_bonus_time() : default(DateTime);
 
         var data = new EventTimerData();
         data.m_Time = time;

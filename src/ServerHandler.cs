@@ -13,6 +13,7 @@ public class ServerHandler : MonoBehaviour
 	public bool debug = false;
 	
 	bool m_WaitResponse;
+	Packet m_WaitPacket;
 
 	Queue<Packet> m_Packets = new Queue<Packet>();
 	
@@ -128,6 +129,7 @@ public class ServerHandler : MonoBehaviour
 				
 				
 				Packet pc = this.m_Packets.Dequeue ();
+				m_WaitPacket = pc;
 				
 				StartCoroutine ( "WebRequest", pc );
 				
@@ -168,7 +170,8 @@ public class ServerHandler : MonoBehaviour
 		w.Dispose();
 		w = null;
 		
-		this.m_WaitResponse = false;
+		if (pc == m_WaitPacket)
+			this.m_WaitResponse = false;
 		
 		yield return 0;
 		

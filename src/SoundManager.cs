@@ -225,7 +225,7 @@ public class SoundManager : MonoBehaviour
 	
 	void OnBgMusicLoaded(object sender, System.EventArgs e)
 	{
-		if(sender != null && sender is AudioClip){
+		if(sender != null && sender is AudioClip && sender == ResourcesDownloader.GetFromCache(current_bg_music)){
             // Volume is re-read from the current screen when the clip arrives, not taken from the
             // value given to PlayBgMusic.
             float volume = ScreenManager.get_current_screen().GetBackGroungVolume();

@@ -112,4 +112,19 @@ public class ShopTests : GameTest
         Assert.Contains("billing: purchase money_5 failed: unpaid", output);
         Assert.Equal(states[1].Replace("windows=none", "windows=wnd_add_found_new").Replace("queued=0", "queued=1"), states[2]);
     }
+
+    [Fact]
+    public void QuittingBeforeThePlayerExistsStillSendsTheQuitEvent()
+    {
+        World.player = null;
+        var log = new List<string>();
+        System.Action<string> listen = log.Add;
+        string text = null;
+        new GameObject("store").AddComponent<OpenIABSlots>().m_QuitEvent = (s, e) => text = (string)s;
+        EngineLoop.Output += listen;
+        try { EngineLoop.Quit(); }
+        finally { EngineLoop.Output -= listen; }
+        Assert.DoesNotContain(log, l => l.StartsWith("error:"));
+        Assert.NotNull(text);
+    }
 }
