@@ -75,6 +75,7 @@ public class MapTests : GameTest
     public void ANewAchievementIsCheckedAgainstTheEntryOfTheLastThemeAndItsCount()
     {
         var p = NewPlayer();
+        Assert.Equal(p.get_total_expirience(), p.get_achievements_experience_start());
         p.open_next_theme();
         p.update_achievements_count();
         // Theme 2 with one achievement reads entry 5, counted from the experience at the start.

@@ -127,4 +127,19 @@ public class ShopTests : GameTest
         Assert.True(button.m_collider.enabled);
         Assert.Equal("but_boost_on", button.spriteBg.spriteName);
     }
+
+    [Fact]
+    public void QuittingBeforeThePlayerExistsStillSendsTheQuitEvent()
+    {
+        World.player = null;
+        var log = new List<string>();
+        System.Action<string> listen = log.Add;
+        string text = null;
+        new GameObject("store").AddComponent<OpenIABSlots>().m_QuitEvent = (s, e) => text = (string)s;
+        EngineLoop.Output += listen;
+        try { EngineLoop.Quit(); }
+        finally { EngineLoop.Output -= listen; }
+        Assert.DoesNotContain(log, l => l.StartsWith("error:"));
+        Assert.NotNull(text);
+    }
 }
