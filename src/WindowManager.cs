@@ -108,7 +108,8 @@ public class WindowManager
 	{
 		if (windowsList.Count > 0)
 		{
-			// The head stays in the list while shown; it is removed only when it closes.
+			// The head stays in the list while shown; it is removed when it closes, or at once when it
+			// could not be built.
 			current_window = windowsList[0];
 			current_window.show();
 			if (current_window != null && current_window.transform == null && current_window.windowBase == null)
