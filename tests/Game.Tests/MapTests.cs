@@ -1,4 +1,5 @@
 using System.IO;
+using UnityEngine;
 using Xunit;
 
 public class MapTests : GameTest
@@ -89,17 +90,17 @@ public class MapTests : GameTest
     [Fact]
     public void TheRouteLineIsAsWideAsSetAcrossItsPointsAndAStraightJointStaysOnTheLine()
     {
-        var atlas = new UnityEngine.GameObject("atlas").AddComponent<UIAtlas>();
-        atlas.spriteMaterial = new UnityEngine.Material(UnityEngine.Shader.Find("Unlit/Transparent Colored")) { mainTexture = new UnityEngine.Texture2D(4, 4) };
+        var atlas = new GameObject("atlas").AddComponent<UIAtlas>();
+        atlas.spriteMaterial = new Material(Shader.Find("Unlit/Transparent Colored")) { mainTexture = new Texture2D(4, 4) };
         atlas.spriteList.Add(new UIAtlas.Sprite { name = "map_line" });
-        var line = new UnityEngine.GameObject("line").AddComponent<UILineRenderer>();
+        var line = new GameObject("line").AddComponent<UILineRenderer>();
         line.atlas = atlas;
-        line.points = new[] { new UnityEngine.Vector3(0, 0), new UnityEngine.Vector3(10, 0), new UnityEngine.Vector3(20, 0) };
-        var verts = new BetterList<UnityEngine.Vector3>();
-        line.OnFill(verts, new BetterList<UnityEngine.Vector2>(), new BetterList<UnityEngine.Color>());
+        line.points = new[] { new Vector3(0, 0), new Vector3(10, 0), new Vector3(20, 0) };
+        var verts = new BetterList<Vector3>();
+        line.OnFill(verts, new BetterList<Vector2>(), new BetterList<Color>());
         var expected = new[] { (0, -5), (0, 5), (10, 5), (10, -5), (10, -5), (10, 5), (20, 5), (20, -5) };
         Assert.Equal(expected.Length, verts.size);
         for (int i = 0; i < verts.size; i++)
-            Assert.True(verts[i] == new UnityEngine.Vector3(expected[i].Item1, expected[i].Item2), i + ": " + verts[i]);
+            Assert.True(verts[i] == new Vector3(expected[i].Item1, expected[i].Item2), i + ": " + verts[i]);
     }
 }
